@@ -845,6 +845,12 @@ namespace TelnoTia.Presenter
                                 this.importCert(e, viewCustomerPrimary);
                                 this.CheckEndDate(viewCustomerPrimary);
                                 break;
+                            case "cmdAutoSynch":
+                                this.richiestaSynch(e, viewCustomerPrimary);
+                                break;
+                            case "cmdCertOnlineRequest":
+                                this.richiestaDaProtectionsServer(viewCustomerPrimary);
+                                break;
                         }
                     }
                 }
@@ -893,7 +899,7 @@ namespace TelnoTia.Presenter
                 }
             }
 
-            if (typeof(ucSettings) == e.SenderClass.GetType())
+            if (typeof(ucSettings) == e.SenderClass.GetType() || typeof(ucInfo) == e.SenderClass.GetType())
             {
                 string FullNameDBCustomer = null;
                 string FullNameDB = null;
@@ -909,7 +915,7 @@ namespace TelnoTia.Presenter
                 {
                 }
 
-                ucSettings viewSettings = (ucSettings)(e.SenderClass);
+                ucSettings viewSettings = e.SenderClass as ucSettings;
 
                 switch (commandNameEvent)
                 {
@@ -929,8 +935,10 @@ namespace TelnoTia.Presenter
                     case "cmdDeleteCache":
                         if (this.IsServiceLocal || this.IsConnectionTrusted)
                             this.OnSOLROTIAToolStripItemClicked(new SOLROTIA_ToolStripItemClicked_EventArgs(e.SOLROTIAToolStripItem, e.SenderClass, FullNameDBCustomer + ";" + FullNameDB));
-                        else
+                        else if (viewSettings != null)
                             viewSettings.MessageAdv();
+                        else
+                            ((ucInfo)e.SenderClass).MessageAdv();
                         break;
                     case "cmdExportCache":
                         // The exported copies take the current customer code as a prefix, for

@@ -409,7 +409,7 @@ namespace TelnoTia.View
                 sbAnag.AppendFormat("                         {0} {1} ({2}){3}", customer.ZIPCode.Trim(), customer.City.Trim(), customer.Province, Environment.NewLine);
                 sbAnag.AppendFormat("   eMail               : {0}{1}", customer.EMail.Trim(), Environment.NewLine);
                 sbAnag.AppendFormat("   Telefono / Fax      : {0}-{1} / {2}-{3}{4}", customer.PrefixTelephone.Trim(), customer.Telephone, customer.PrefixFax.Trim(), customer.Fax, Environment.NewLine);
-                sbAnag.AppendFormat("   P.IVA/Codice Fiscale: {0} / {1}{2}", customer.FiscalCode, customer.VAT.Trim(), Environment.NewLine);
+                sbAnag.AppendFormat("   P.IVA/Codice Fiscale: {0} / {1}{2}", customer.VAT.Trim(), customer.FiscalCode, Environment.NewLine);
             }
             catch { }
         }

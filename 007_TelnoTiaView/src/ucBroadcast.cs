@@ -42,7 +42,7 @@ namespace TelnoTia.View
         /// Group the StartMulticast probe is sent to. Servers must join this group and listen on
         /// SOLROTIADefaultBroadcastPort.
         /// </summary>
-        IPAddress mcastAddress = IPAddress.Parse("224.168.100.2");
+        IPAddress mcastAddress = IPAddress.Parse(new SOLROTIA.Plugin.Constants().MulticastGroup);
 
         public List <IPAddress>IPs;
 
@@ -279,7 +279,7 @@ namespace TelnoTia.View
         {
             try
             {
-                clientSocket.EndSend(ar);
+                clientSocket.EndSendTo(ar);
             }
             catch
             {
@@ -296,7 +296,7 @@ namespace TelnoTia.View
         {
             try
             {
-                clientSocket.EndReceive(ar);
+                clientSocket.EndReceiveFrom(ar, ref epServer);
                 // The whole 1024-byte buffer is decoded, so the unused tail arrives as '\0'
                 // characters on the last field. This is why the name, products and customers
                 // fields strip "\0".

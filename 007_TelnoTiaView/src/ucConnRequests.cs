@@ -100,9 +100,8 @@ namespace TelnoTia.View
 
                     }
                 }
-
-                BindingSourceRequestModule.ResetBindings(false);
             }
+            BindingSourceRequestModule.ResetBindings(false);
         }
         #endregion
 

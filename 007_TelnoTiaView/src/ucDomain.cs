@@ -359,7 +359,7 @@ namespace TelnoTia.View
             {
                 if (node.FullPath == treeNodeSelected.FullPath)
                 {
-                    treeViewDomain.SelectedNode = foundNodes[0];
+                    treeViewDomain.SelectedNode = node;
                     return;
                 }
             }
