@@ -54,7 +54,7 @@ namespace DPService
         private string logFullName;
 
         //UDP Server
-        private IPAddress mcastAddress = IPAddress.Parse("224.168.100.2");
+        private IPAddress mcastAddress = IPAddress.Parse(new Constants().MulticastGroup);
         private Socket serverSocketUDP;
         private byte[] byteData = new byte[1024];
         private string hostService;

@@ -42,7 +42,7 @@ namespace TelnoTia.View
         /// Group the StartMulticast probe is sent to. Servers must join this group and listen on
         /// SOLROTIADefaultBroadcastPort.
         /// </summary>
-        IPAddress mcastAddress = IPAddress.Parse("224.168.100.2");
+        IPAddress mcastAddress = IPAddress.Parse(new SOLROTIA.Plugin.Constants().MulticastGroup);
 
         public List <IPAddress>IPs;
 

@@ -70,7 +70,7 @@ namespace TelnoTia.View
 			InitializeComponent();
 			// The local address list is filled once, here, and never refreshed by this control.
 			CheckIP checkIpHelper = new CheckIP();
-			IPAddress[] arrIPAdress = checkIpHelper.GetIP();
+			List<IPAddress> arrIPAdress = checkIpHelper.GetIP();
 
 			foreach(IPAddress ip in arrIPAdress)
 			{

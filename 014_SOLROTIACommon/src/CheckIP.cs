@@ -1,0 +1,85 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Net;
+using System.Net.NetworkInformation;
+using System.Net.Sockets;
+
+namespace SOLROTIA.Common
+{
+    public class CheckIP
+    {
+        /// <summary>
+        /// The IPv4 addresses of this machine's active interfaces, loopback left out; only
+        /// 127.0.0.1 when there is no other.
+        /// </summary>
+        public List<IPAddress> GetIP()
+        {
+            List<IPAddress> list = new List<IPAddress>();
+            foreach (NetworkInterface n in NetworkInterface.GetAllNetworkInterfaces())
+            {
+                if (n.OperationalStatus != OperationalStatus.Up || n.NetworkInterfaceType == NetworkInterfaceType.Loopback)
+                {
+                    continue;
+                }
+                foreach (UnicastIPAddressInformation ip in n.GetIPProperties().UnicastAddresses)
+                {
+                    if (ip.Address.AddressFamily == AddressFamily.InterNetwork && !IPAddress.IsLoopback(ip.Address) && !list.Contains(ip.Address))
+                    {
+                        list.Add(ip.Address);
+                    }
+                }
+            }
+            if (list.Count == 0)
+            {
+                list.Add(IPAddress.Loopback);
+            }
+            return list;
+        }
+
+        /// <summary>
+        /// True when the port cannot be bound for the protocol (Udp, else Tcp) because it is in use;
+        /// msgError then holds the reason.
+        /// </summary>
+        public bool IsBusy(int port, ProtocolType protocolType, ref string msgError)
+        {
+            bool isUdp = protocolType == ProtocolType.Udp;
+            try
+            {
+                using (Socket socket = new Socket(AddressFamily.InterNetwork, isUdp ? SocketType.Dgram : SocketType.Stream, isUdp ? ProtocolType.Udp : ProtocolType.Tcp))
+                {
+                    socket.Bind(new IPEndPoint(IPAddress.Any, port));
+                }
+                return false;
+            }
+            catch (SocketException e)
+            {
+                msgError = string.Format("{0} {1}: {2}", protocolType, port, e.Message);
+                return true;
+            }
+        }
+
+        /// <summary>A port that the system gives as free at the time of the call.</summary>
+        public int FindFreeEphemeralPort()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        public bool IsProcessOpen(string[] processNames)
+        {
+            foreach (string name in processNames)
+            {
+                Process[] processes = Process.GetProcessesByName(name);
+                if (processes.Length > 0)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+    }
+}
