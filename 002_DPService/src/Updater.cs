@@ -291,7 +291,17 @@ namespace DPService
                 utils.DebugWrite(startUpdater.FileName, withLogging: true, withTracing: true);
                 utils.DebugWrite(HidePassword(startUpdater.Arguments), withLogging: true, withTracing: true);
 
-                Process p = Process.Start(startUpdater);
+                Process p;
+                try
+                {
+                    p = Process.Start(startUpdater);
+                }
+                catch (Exception ex)
+                {
+                    // An updater that cannot be started leaves the service starting as usual.
+                    utils.DebugWrite("Autoupdate Offline -> Errore di esecuzione del processo di update: " + ex.Message, withLogging: true, withTracing: true);
+                    return -1;
+                }
                 // The exit code is read right after this wait, so the tool must have exited within
                 // the ten minutes.
                 p.WaitForExit(600000);//10 minutes
@@ -470,9 +480,7 @@ namespace DPService
         {
             if (utils != null)
             {
-                // This instance disposes the Utils passed to the constructor, so the caller must
-                // not use it afterwards.
-                utils.Dispose();
+                // The Utils belongs to the caller (the presenter keeps using it): it is released, not disposed.
                 utils = null;
             }
             if (proxy != null)
