@@ -7,8 +7,7 @@ using System.Reflection;
 using Microsoft.Win32.SafeHandles;
 
 /// <summary>
-/// Opens a registry key in a chosen 32-bit or 64-bit view by calling RegOpenKeyEx directly, then
-/// wraps the native handle back into a RegistryKey through reflection.
+/// Opens a registry key in a chosen 32-bit or 64-bit view through RegistryKey.OpenBaseKey.
 /// </summary>
 internal class RegistryWOW64
 {
@@ -36,9 +35,8 @@ internal class RegistryWOW64
 
     public static RegistryKey _openSubKey(RegistryKey parentKey, string subKeyName, bool writable, RegWow64Options options)
     {
-        // A null parent, or one whose handle is zero, gives null instead of throwing, so callers
-        // must check the result for null.
-        if (parentKey == null || _getRegistryKeyHandle(parentKey) == IntPtr.Zero)
+        // A null parent gives null instead of throwing, so callers must check the result for null.
+        if (parentKey == null)
             return null;
 
         int readOrWrite = (int)RegistryRights.ReadKey;
@@ -59,15 +57,11 @@ internal class RegistryWOW64
             }
         }
 
-        int subkeyHandle;
-        int retValue = RegOpenKeyEx(_getRegistryKeyHandle(parentKey), subKeyName, 0, readOrWrite | (int)options, out subkeyHandle);
-        // Any nonzero status comes back as null, so a missing key and denied access look the same
-        // to the caller.
-        if (retValue != 0)
-            return null;
-
-        var openedKey = _pointerToRegistryKey((IntPtr)subkeyHandle, writable, false);
-        return openedKey;
+        // RegistryView has the same values as RegWow64Options. Opened for writing, a missing key is
+        // created (Mono's registry starts without the Windows keys); opened to read, it comes back null.
+        RegistryHive hive = parentKey.Name == Registry.LocalMachine.Name ? RegistryHive.LocalMachine : RegistryHive.CurrentUser;
+        RegistryKey baseKey = RegistryKey.OpenBaseKey(hive, (RegistryView)options);
+        return writable ? baseKey.CreateSubKey(subKeyName) : baseKey.OpenSubKey(subKeyName);
     }
 
     static IntPtr _getRegistryKeyHandle(RegistryKey registryKey)
