@@ -25,7 +25,7 @@ namespace DPService
     {
         private Guid InternalGUID = System.Guid.NewGuid();
 
-        private Main solrotiaPresenter;
+        private DPService.Presenter.Main solrotiaPresenter;
         private SyncDati _SyncDati = new SyncDati();
         private bool isServiceStopped;
         private bool isServicePaused;
@@ -123,7 +123,7 @@ namespace DPService
             int ret = 0;
             if (this.constants.IsAutoUpdateEnabled)
             {
-                using (SOLROTIA.Plugin.Updater updater = new SOLROTIA.Plugin.Updater(this.solrotiaPresenter.utility))
+                using (DPService.Updater updater = new DPService.Updater(this.solrotiaPresenter.utility))
                 {
                     updater.solrotiaPresenter = this.solrotiaPresenter;
                     updater.VersionInstalled = this.getVersion();
@@ -993,7 +993,7 @@ namespace DPService
             WriteDebug("PreStartService entry");
             try
             {
-                solrotiaPresenter = new Main();
+                solrotiaPresenter = new DPService.Presenter.Main();
             }
             catch(Exception e)
             {

@@ -5,8 +5,6 @@ using System.Threading;
 using System.Timers;
 
 
-using System.Diagnostics.Eventing.Reader;
-
 using System.IO;
 
 using System.Text;

@@ -16,7 +16,7 @@ namespace DPService.Presenter
 	{
 		private string brandName;
 
-		private Main modelService;
+		private DPService.Model.Main modelService;
 
 		private Methods modelServiceMethods;
 
@@ -44,7 +44,7 @@ namespace DPService.Presenter
 			}
 		}
 
-		public Main ModelService
+		public DPService.Model.Main ModelService
 		{
 			get
 			{

@@ -13,6 +13,14 @@ using SOLROTIA.Common;
 using SOLROTIA.Model;
 using DPService.Model;
 using DPService.Gateway;
+using SocketRequest = DPService.Model.SocketRequest;
+using DomainInfo = DPService.Model.DomainInfo;
+using Proxy = DPService.Model.Proxy;
+using ModulesInfo = DPService.Model.ModulesInfo;
+using ServicesInfo = DPService.Model.ServicesInfo;
+using CountersInfo = DPService.Model.CountersInfo;
+using CustomersInfo = DPService.Model.CustomersInfo;
+using ProductsInfo = DPService.Model.ProductsInfo;
 
 namespace DPService.Presenter
 {
@@ -31,8 +39,8 @@ namespace DPService.Presenter
             set { brandName = value; }
         }
 
-        private Main modelService;
-        public Main ModelService
+        private DPService.Model.Main modelService;
+        public DPService.Model.Main ModelService
         {
             get { return modelService; }
             set { modelService = value; }
