@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Net;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
+using SOLROTIA.Plugin;
 
 namespace SOLROTIA.Common
 {
@@ -11,11 +12,19 @@ namespace SOLROTIA.Common
     {
         /// <summary>
         /// The IPv4 addresses of this machine's active interfaces, loopback left out; only
-        /// 127.0.0.1 when there is no other.
+        /// 127.0.0.1 when there is no other. The LocalIP setting of Constants replaces them.
         /// </summary>
         public List<IPAddress> GetIP()
         {
             List<IPAddress> list = new List<IPAddress>();
+            foreach (string ip in new Constants().LocalIP)
+            {
+                list.Add(IPAddress.Parse(ip));
+            }
+            if (list.Count > 0)
+            {
+                return list;
+            }
             foreach (NetworkInterface n in NetworkInterface.GetAllNetworkInterfaces())
             {
                 if (n.OperationalStatus != OperationalStatus.Up || n.NetworkInterfaceType == NetworkInterfaceType.Loopback)
@@ -44,6 +53,15 @@ namespace SOLROTIA.Common
         public bool IsBusy(int port, ProtocolType protocolType, ref string msgError)
         {
             bool isUdp = protocolType == ProtocolType.Udp;
+            IPGlobalProperties properties = IPGlobalProperties.GetIPGlobalProperties();
+            foreach (IPEndPoint endPoint in isUdp ? properties.GetActiveUdpListeners() : properties.GetActiveTcpListeners())
+            {
+                if (endPoint.Port == port)
+                {
+                    msgError = string.Format("{0} {1}: {2} in use", protocolType, port, endPoint);
+                    return true;
+                }
+            }
             try
             {
                 using (Socket socket = new Socket(AddressFamily.InterNetwork, isUdp ? SocketType.Dgram : SocketType.Stream, isUdp ? ProtocolType.Udp : ProtocolType.Tcp))

@@ -36,6 +36,8 @@ namespace SOLROTIA.Plugin
         public string[] TimeServers { get { return GetList("TimeServers", "https://ws1.activation.example/;https://ws2.activation.example/"); } }
         /// <summary>Group the service joins and the console asks, to find the services.</summary>
         public string MulticastGroup { get { return Get("MulticastGroup", "224.168.100.2"); } }
+        /// <summary>When given, the addresses CheckIP.GetIP reports instead of the interfaces' ones.</summary>
+        public string[] LocalIP { get { return GetList("LocalIP", string.Empty); } }
 
         public int ServicePortTCPDefault { get { return servicePortTCPDefault; } set { servicePortTCPDefault = value; } }
         public int ServicePortUDPDefault { get { return servicePortUDPDefault; } set { servicePortUDPDefault = value; } }
