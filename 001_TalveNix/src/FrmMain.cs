@@ -49,6 +49,9 @@ namespace TalveNix
             catch { }
 
             InitializeComponent();
+            // The UrlWS setting of Attiva.exe.config (URLs joined by ';') replaces the list above.
+            if (System.Configuration.ConfigurationManager.AppSettings["UrlWS"] != null)
+                urlWS = System.Configuration.ConfigurationManager.AppSettings["UrlWS"].Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
 
             // gestione della localizazione del servizio        
             try
@@ -62,7 +65,7 @@ namespace TalveNix
             utils = new Utils(BrandName, ServiceNameShort, SuiteName);
             string executableName = "Attiva.exe";
             string currentExeName = new System.IO.FileInfo(System.Reflection.Assembly.GetExecutingAssembly().Location).Name;
-            if (executableName.Contains("45"))
+            if (currentExeName.Contains("45"))
                 executableName = "Attiva45.exe";
             //messaggio iniziale
             utils.DebugWrite(String.Format("Richiamo di " + executableName), true, true);
@@ -320,6 +323,10 @@ namespace TalveNix
                 }
                 modelServiceProxy.ProxySet = SOLROTIA.Core.ProxyWS.ProxySetType.Default;
             }
+            // The first attempt reads the saved settings from disk, so a change saved from the
+            // proxy dialog applies to the next request.
+            else
+                modelServiceProxy = DeserializeProxyXML();
 
             // These checks repeat CheckMandatory because WriteCerticate is also reached from the
             // timer. Each failure returns false before any network call.
@@ -497,9 +504,6 @@ namespace TalveNix
             ws.Url = url;
             try
             {
-                // Proxy settings are read from disk on every call, so a change saved from the
-                // proxy dialog applies to the next request.
-                modelServiceProxy = DeserializeProxyXML();
                 //set proxy
                 ws.SetProxy(modelServiceProxy);
 
@@ -571,7 +575,6 @@ namespace TalveNix
             ws.Url = url;
             try
             {
-                modelServiceProxy = DeserializeProxyXML();
                 //set proxy
                 ws.SetProxy(modelServiceProxy);
 

@@ -279,7 +279,6 @@ namespace TalveNix
 
 
     }
-    public delegate void SOLROTIA_ToolStripItemClicked_Handler(Object sender, SOLROTIA_ToolStripItemClicked_EventArgs e);
 
 
 

@@ -1,0 +1,96 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+namespace Suite.Tests
+{
+    /// <summary>
+    /// Runs Attiva.exe as the console does (its own process, under the test's X display), with a
+    /// private HOME and an Attiva.exe.config whose UrlWS points at the stand-in.
+    /// </summary>
+    public class AttivaTests
+    {
+        private static readonly string AttivaDir = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../001_TalveNix/bin/Debug"));
+        private readonly string root = Path.Combine(Path.GetTempPath(), "attiva-" + Guid.NewGuid().ToString("N"));
+
+        private string WorkDir { get { return Path.Combine(root, "home/MELRENO/CommunicationServices/SOLROTIA/Console"); } }
+
+        private int Run(string exeName, string url, params string[] args)
+        {
+            string app = Path.Combine(root, "app");
+            Directory.CreateDirectory(app);
+            foreach (string file in Directory.GetFiles(AttivaDir, "*.dll"))
+                File.Copy(file, Path.Combine(app, Path.GetFileName(file)));
+            File.Copy(Path.Combine(AttivaDir, "Attiva.exe"), Path.Combine(app, exeName));
+            File.WriteAllText(Path.Combine(app, exeName + ".config"), File.ReadAllText(Path.Combine(AttivaDir, "Attiva.exe.config")).Replace("http://127.0.0.1:8731/RequestCode.asmx", url));
+            ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(app, exeName) + "\" \"" + string.Join("\" \"", args) + "\"") { UseShellExecute = false };
+            info.EnvironmentVariables["HOME"] = Path.Combine(root, "home");
+            info.EnvironmentVariables.Remove("http_proxy");
+            info.EnvironmentVariables.Remove("HTTP_PROXY");
+            using (Process process = Process.Start(info))
+            {
+                Assert.True(process.WaitForExit(60000));
+                return (sbyte)process.ExitCode;
+            }
+        }
+
+        private string Request()
+        {
+            Directory.CreateDirectory(root);
+            string request = Path.Combine(root, "Richiesta.PSCert");
+            File.WriteAllBytes(request, new byte[] { 1, 2, 3 });
+            return request;
+        }
+
+        [Theory]
+        [InlineData("Get2", new string[0])]
+        [InlineData("Get4", new[] { "/CA1:AB12 ", "/CA2: CD34" })]
+        [InlineData("GetOld2", new[] { "/CC:C001", "/HWID:HW01" })]
+        public void SilentRun_SendsTheRequest_WritesTheRefusalAndExitsMinusOne(string operation, string[] extra)
+        {
+            using (ActivationStandIn standIn = new ActivationStandIn())
+            {
+                string request = Request();
+                string[] args = new string[extra.Length + 3];
+                args[0] = "/INPUTFILE:" + request;
+                args[1] = "/outputdir:" + root;
+                args[2] = "/SILENT";
+                extra.CopyTo(args, 3);
+                Assert.Equal(-1, Run("Attiva.exe", standIn.Url, args));
+                Assert.Equal("Errore : " + operation + " - " + ActivationService.Program.Refusal + " (Codice errore : 2)", File.ReadAllText(Path.Combine(WorkDir, "Work/Attiva.response")));
+                Assert.False(File.Exists(Path.Combine(root, "Certificato.PSCert")));
+            }
+        }
+
+        [Fact]
+        public void SilentRun_WithoutInputFile_StopsBeforeTheService()
+        {
+            Directory.CreateDirectory(root);
+            Assert.Equal(-1, Run("Attiva.exe", "http://127.0.0.1:9/RequestCode.asmx", "/INPUTFILE:" + Path.Combine(root, "missing.PSCert"), "/OUTPUTDIR:" + root, "/SILENT"));
+            Assert.False(File.Exists(Path.Combine(WorkDir, "Work/Attiva.response")));
+        }
+
+        [Fact]
+        public void SilentRun_WhenTheSavedProxyFails_RetriesWithTheDefaultProxy()
+        {
+            using (ActivationStandIn standIn = new ActivationStandIn())
+            {
+                string request = Request();
+                Directory.CreateDirectory(Path.Combine(WorkDir, "Config"));
+                // A manual proxy whose address can't be used; the password is "" encrypted with the proxy key.
+                File.WriteAllText(Path.Combine(WorkDir, "Config/Proxy.config"), "<ProxySetup><ProxySet>Manual</ProxySet><ProxyAddress>proxy non valido</ProxyAddress><ProxyPort>8080</ProxyPort><ProxyPassword>o9hqtsSitl+5k0Ln8TDpXQ==</ProxyPassword></ProxySetup>");
+                Assert.Equal(-1, Run("Attiva.exe", standIn.Url, "/INPUTFILE:" + request, "/OUTPUTDIR:" + root, "/SILENT"));
+                Assert.EndsWith("(Codice errore : 2)", File.ReadAllText(Path.Combine(WorkDir, "Work/Attiva.response")));
+            }
+        }
+
+        [Fact]
+        public void Run_AsAttiva45_LogsItsOwnName()
+        {
+            Directory.CreateDirectory(root);
+            Run("Attiva45.exe", "http://127.0.0.1:9/RequestCode.asmx", "/SILENT");
+            Assert.Contains(";Richiamo di Attiva45.exe", File.ReadAllText(Directory.GetFiles(Path.Combine(WorkDir, "Log"))[0]));
+        }
+    }
+}
