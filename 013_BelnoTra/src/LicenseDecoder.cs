@@ -220,10 +220,9 @@ namespace BelnoTra
             XmlNode nodeP = docAuthorization.SelectSingleNode("//Policy");
             if (nodeP == null) throw new Exception("Licenza non valida");
             attr = nodeP.Attributes["DeadlineDemo"];
-            // DeadlineDemo is parsed with DateTime.Parse under the current culture, so the same
-            // text may be read differently on machines with different regional settings. Without
-            // the attribute, endDate keeps its default value.
-            if (attr != null) info.endDate = DateTime.Parse(attr.Value);
+            // DeadlineDemo is dd/MM/yyyy in the invariant culture, as LicenseGenerator.ElvatroBookings
+            // writes it. Without the attribute, endDate keeps its default value.
+            if (attr != null) info.endDate = DateTime.ParseExact(attr.Value, "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
             attr = nodeP.Attributes["Contratti"];
             if (attr != null) info.bContratti = (attr.Value != "0");
             attr = nodeP.Attributes["ContrattiAccordi"];
@@ -501,14 +500,14 @@ namespace BelnoTra
             if (doc == null) return doc;
             switch (productName.ToUpperInvariant())
             {
-                case "BACCOBOOKINGS": info = DecodeElvatroBookings(doc); break;
-                case "BACCOMOBILESERVER": info = DecodeElvatroMobileServer(doc); break;
-                case "BACCODISPLAY": info = DecodeElvatroDisplay(doc); break;
-                case "BACCOVIDEOPRINTER": info = DecodeElvatroVideoPrinter(doc); break;
-                case "BACCOMONEY": info = DecodeElvatroMoney(doc); break;
-                case "BACCOCS": info = DecodeElvatroCS(doc); break;
-                case "BACCOFIDELITY": info = DecodeElvatroFidelity(doc); break;
-                case "BACCOMAGACS": info = DecodeElvatroMaga(doc); break;
+                case "ELVATROBOOKINGS": info = DecodeElvatroBookings(doc); break;
+                case "ELVATROMOBILESERVER": info = DecodeElvatroMobileServer(doc); break;
+                case "ELVATRODISPLAY": info = DecodeElvatroDisplay(doc); break;
+                case "ELVATROVIDEOPRINTER": info = DecodeElvatroVideoPrinter(doc); break;
+                case "ELVATROMONEY": info = DecodeElvatroMoney(doc); break;
+                case "ELVATROCS": info = DecodeElvatroCS(doc); break;
+                case "ELVATROFIDELITY": info = DecodeElvatroFidelity(doc); break;
+                case "ELVATROMAGACS": info = DecodeElvatroMaga(doc); break;
                 default: throw new Exception("Licenza non gestita");
             }
             return info;
@@ -534,11 +533,11 @@ namespace BelnoTra
                 Console.WriteLine(productName.ToUpperInvariant());
                 switch (productName.ToUpperInvariant())
                 {
-                    case "BACCOBOOKINGS": info = DecodeElvatroBookings(doc); break;
-                    case "BACCOMOBILESERVER": info = DecodeElvatroMobileServer(doc); break;
-                    case "BACCODISPLAY": info = DecodeElvatroDisplay(doc); break;
-                    case "BACCOVIDEOPRINTER": info = DecodeElvatroVideoPrinter(doc); break;
-                    case "BACCOMONEY": info = DecodeElvatroMoney(doc); break;
+                    case "ELVATROBOOKINGS": info = DecodeElvatroBookings(doc); break;
+                    case "ELVATROMOBILESERVER": info = DecodeElvatroMobileServer(doc); break;
+                    case "ELVATRODISPLAY": info = DecodeElvatroDisplay(doc); break;
+                    case "ELVATROVIDEOPRINTER": info = DecodeElvatroVideoPrinter(doc); break;
+                    case "ELVATROMONEY": info = DecodeElvatroMoney(doc); break;
                 }
             }
             else if (doc.DocumentElement.Name == "License")

@@ -961,9 +961,8 @@ namespace BelnoTra
             string sndTmp = GGVal.ToString();
             DateTime dtmpVal = System.DateTime.Now;
             dtmpVal = dtmpVal.AddDays(GGVal);
-            // In a custom format, "/" is replaced by the date separator of the current culture, so
-            // the text depends on the machine's regional settings.
-            string rcvTmp = dtmpVal.ToString("dd/MM/yyyy");
+            // Written in the invariant culture, as LicenseDecoder reads it back.
+            string rcvTmp = dtmpVal.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
             return ElvatroBooking.WriteLicense("", "ElvatroBookings", AuthVolumeSerial, AuthHDSerial,
                 AuthCPUSerial, bContratti, bStampeA4, bStampeCompatte, bElvatro, sndTmp, rcvTmp, bContrattiAccordi).InnerXml;
 

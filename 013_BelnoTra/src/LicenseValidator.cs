@@ -241,8 +241,8 @@ namespace BelnoTra
 
                 //imposto policy
                 XmlNode policy = docLic.SelectSingleNode("LicenseBody/Program/Policy");
-                // Flags are only added, never cleared, so a second Validate on the same instance
-                // throws on the first repeated name and returns GenericError.
+                // Flags of an earlier Validate on the same instance are dropped first.
+                this.flags.Clear();
                 foreach (XmlAttribute attr in policy.Attributes)
                     this.flags.Add(attr.Name, attr.Value);
 

@@ -17,7 +17,7 @@ namespace BelnoTra
 
         public bool Legacy { get; set; }
 
-        public string GetLicInstCode(string St, byte Mode, bool Invert = false)
+        public string GetLicInstCode(string St, byte Mode = 0, bool Invert = false)
         {
             // Invert: Optional, invert checksum. Use only with SHA1.
             string GetLicInstCode_RetSt = "";
@@ -77,7 +77,7 @@ namespace BelnoTra
             return GetLicInstCode_RetSt;
         }
 
-        public string InvertLicInstCode(string St, byte Mode)
+        public string InvertLicInstCode(string St, byte Mode = 0)
         {
             string InvertLicInstCode_NewSt = "";
             short InvertLicInstCode_i = 0;
@@ -375,7 +375,7 @@ namespace BelnoTra
 
             Int32 ld = L * 8;
 
-            RtlMoveMemoryLongToByte(ref LLong[0], ref ld, 4);
+            LLong = BitConverter.GetBytes(ld);
 
             Data[l - 4] = LLong[3];
             Data[l - 3] = LLong[2];
