@@ -134,6 +134,25 @@ namespace Suite.Tests
         }
 
         [Fact]
+        public void RequestTypePlus_CounterCommandsOfTheParserReachTheirCounterInTheModel()
+        {
+            DPService.Model.Main model = new DPService.Model.Main();
+            Guid guid = Guid.NewGuid();
+            DPService.Model.ModulesInfo module = new DPService.Model.ModulesInfo();
+            module.CustomerProductLicenseGUID = guid;
+            module.Progressivo = 7;
+            module.DocNumber = 100;
+            module.DocNumberUsed = 30;
+            model.Modules = new System.Collections.Generic.List<DPService.Model.ModulesInfo> { module };
+            DPService.Model.Methods methods = new DPService.Model.Methods(model);
+
+            Assert.Equal("100", methods.GetModuleCounter(RequestTypePlus.GetClientStatus, guid, "BAV", 7));
+            Assert.Equal("30", methods.GetModuleCounter(RequestTypePlus.GetClientModuleStatus, guid, "BAV", 7));
+            Assert.Equal("70", methods.GetModuleCounter(RequestTypePlus.GetClientCertificateList, guid, "BAV", 7));
+            Assert.Equal(RequestTypePlus.RequestCount, RequestTypePlus.GetClientStatus);
+        }
+
+        [Fact]
         public void Constants_SettingsWinOverTheDefaults()
         {
             Assert.Equal(new[] { IPAddress.Loopback }, new CheckIP().GetIP());
