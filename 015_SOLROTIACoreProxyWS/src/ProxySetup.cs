@@ -1,8 +1,8 @@
 namespace SOLROTIA.Core.ProxyWS
 {
     /// <summary>
-    /// How the web service is reached: None leaves the default of the runtime, Default takes the
-    /// system proxy, Manual the address and port given.
+    /// How the web service is reached: None goes direct, Default through the system proxy, Manual
+    /// through the address and port given.
     /// </summary>
     public enum ProxySetType
     {

@@ -17,12 +17,14 @@ namespace SOLROTIA.Core.ProxyWS
         public const string Ns = "http://tempuri.org/";
 
         /// <summary>
-        /// Applies the saved proxy settings; null keeps the default of the runtime.
+        /// Applies the saved proxy settings; null keeps the default proxy of the program's config.
         /// </summary>
         public void SetProxy(ProxySetup proxySetup)
         {
             if (proxySetup == null)
                 return;
+            if (proxySetup.ProxySet == ProxySetType.None)
+                Proxy = new WebProxy();
             if (proxySetup.ProxySet == ProxySetType.Default)
                 Proxy = WebRequest.GetSystemWebProxy();
             if (proxySetup.ProxySet == ProxySetType.Manual)
@@ -64,6 +66,35 @@ namespace SOLROTIA.Core.ProxyWS
         public byte[] GetOld2([XmlElement(DataType = "base64Binary")] byte[] request, string hwId, string brandName)
         {
             return (byte[])Invoke("GetOld2", new object[] { request, hwId, brandName })[0];
+        }
+
+        // The service's data calls (DPService.Gateway): sub-licence request, usage records and counters.
+        [SoapDocumentMethod(Ns + "Set2", RequestNamespace = Ns, ResponseNamespace = Ns, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElement(DataType = "base64Binary")]
+        public byte[] Set2([XmlElement(DataType = "base64Binary")] byte[] request, [XmlElement(DataType = "base64Binary")] byte[] requestSL, string brandName)
+        {
+            return (byte[])Invoke("Set2", new object[] { request, requestSL, brandName })[0];
+        }
+
+        [SoapDocumentMethod(Ns + "SetSH2", RequestNamespace = Ns, ResponseNamespace = Ns, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElement(DataType = "base64Binary")]
+        public byte[] SetSH2([XmlElement(DataType = "base64Binary")] byte[] request, string brandName)
+        {
+            return (byte[])Invoke("SetSH2", new object[] { request, brandName })[0];
+        }
+
+        [SoapDocumentMethod(Ns + "SetC2", RequestNamespace = Ns, ResponseNamespace = Ns, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElement(DataType = "base64Binary")]
+        public byte[] SetC2([XmlElement(DataType = "base64Binary")] byte[] request, string brandName)
+        {
+            return (byte[])Invoke("SetC2", new object[] { request, brandName })[0];
+        }
+
+        [SoapDocumentMethod(Ns + "GetC2", RequestNamespace = Ns, ResponseNamespace = Ns, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        [return: XmlElement(DataType = "base64Binary")]
+        public byte[] GetC2([XmlElement(DataType = "base64Binary")] byte[] request, string brandName)
+        {
+            return (byte[])Invoke("GetC2", new object[] { request, brandName })[0];
         }
     }
 }
