@@ -2,6 +2,7 @@
 // It is a licence server stand-in and ALWAYS REFUSES: every operation (Check2, Check4, Get2, Get4,
 // GetOld2, ...) gets a SOAP fault whose detail carries px:code and px:message, as Attiva and the
 // gateway read them. It gives no licence, certificate or key. It listens on 127.0.0.1 only.
+// Any other path answers 200 with an empty body, whose Date header serves the service's time job.
 // Start: mono stubs/ActivationService/bin/Debug/ActivationService.exe [port]   (default 8731)
 using System;
 using System.Net;
@@ -34,10 +35,7 @@ namespace ActivationService
         private static void Answer(HttpListenerContext context)
         {
             if (!context.Request.Url.AbsolutePath.EndsWith("/RequestCode.asmx", StringComparison.OrdinalIgnoreCase))
-            {
-                context.Response.StatusCode = 404;
                 return;
-            }
             string code = "1", message = "Richiesta SOAP non valida";
             try
             {
