@@ -9,12 +9,18 @@ namespace Suite.Tests
     /// Runs Attiva.exe as the console does (its own process, under the test's X display), with a
     /// private HOME and an Attiva.exe.config whose UrlWS points at the stand-in.
     /// </summary>
-    public class AttivaTests
+    public class AttivaTests : IDisposable
     {
         private static readonly string AttivaDir = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../001_TalveNix/bin/Debug"));
         private readonly string root = Path.Combine(Path.GetTempPath(), "attiva-" + Guid.NewGuid().ToString("N"));
 
         private string WorkDir { get { return Path.Combine(root, "home/MELRENO/CommunicationServices/SOLROTIA/Console"); } }
+
+        public void Dispose()
+        {
+            if (Directory.Exists(root))
+                Directory.Delete(root, true);
+        }
 
         private int Run(string exeName, string url, params string[] args)
         {
