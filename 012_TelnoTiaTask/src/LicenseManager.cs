@@ -10,8 +10,6 @@ using SOLROTIA.Common;
 
 using BelnoTra;
 
-using TelnoTia.Presenter;
-using TelnoTia.View;
 using TelnoTia.Model;
 
 
