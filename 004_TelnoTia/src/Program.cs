@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Threading;
 using System.Windows.Forms;
 using TelnoTia.Properties;
@@ -22,6 +23,17 @@ namespace TelnoTia
             // The mutex is created already owned; first is false when another console instance
             // holds a mutex with the same name.
             Mutex m = new Mutex(true, strNameMutex, out first);
+            // Under Mono a named mutex is private to its process: a lock on a file named after the
+            // mutex tells the instances apart there.
+            FileStream lockFile = new FileStream(Path.Combine(Path.GetTempPath(), strNameMutex + ".lock"), FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
+            try
+            {
+                lockFile.Lock(0, 1);
+            }
+            catch (IOException)
+            {
+                first = false;
+            }
 
             if (first == false)
             {
@@ -37,6 +49,7 @@ namespace TelnoTia
             // Keeps the mutex alive until Main ends, so a collection cannot release it while the
             // form runs.
             GC.KeepAlive(m);
+            GC.KeepAlive(lockFile);
         }
     }
 }
