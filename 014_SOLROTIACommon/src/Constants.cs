@@ -54,7 +54,7 @@ namespace SOLROTIA.Plugin
         public TimeSpan TsBackgroundWorkerEvery { get { return GetTime("TsBackgroundWorkerEvery", "00:10:00"); } }
         public TimeSpan TsPhoneHomeMax { get { return GetTime("TsPhoneHomeMax", "1.00:00:00"); } }
         public TimeSpan TsAutoNTPEvery { get { return GetTime("TsAutoNTPEvery", "01:00:00"); } }
-        public TimeSpan TsEndDateWarning { get { return GetTime("TsEndDateWarning", "30.00:00:00"); } }
+        public TimeSpan TsEndDateWarning { get { return GetTime("TsEndDateWarning", "-30.00:00:00"); } }
 
         private static string Get(string key, string value)
         {

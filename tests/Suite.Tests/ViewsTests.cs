@@ -25,8 +25,6 @@ namespace Suite.Tests
         public ViewsTests()
         {
             CommonTestSettings.Apply();
-            // The warning window of the end-date marks is the span before EndDate (ucDomain.cs:199-225).
-            Constants.Settings["TsEndDateWarning"] = "-30.00:00:00";
         }
 
         static T Find<T>(Control c, string name) where T : Control
@@ -64,6 +62,23 @@ namespace Suite.Tests
         {
             ToolStripItem item = Item(c, name);
             typeof(ToolStrip).GetMethod("OnItemClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(item.Owner, new object[] { new ToolStripItemClickedEventArgs(item) });
+        }
+
+        /// <summary>
+        /// Answers Yes to every message box shown while the returned timer runs.
+        /// </summary>
+        static Timer AnswerYes()
+        {
+            Timer timer = new Timer();
+            timer.Interval = 200;
+            timer.Tick += delegate
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
+                    if (f.GetType().Name == "MessageBoxForm")
+                        f.DialogResult = DialogResult.Yes;
+            };
+            timer.Start();
+            return timer;
         }
 
         static IEnumerable<Control> AllControls(Control c)
@@ -273,6 +288,24 @@ namespace Suite.Tests
                 Assert.Equal(new[] { "cmdRunSetup", "cmdAutoSetupProxy", "cmdSetKeepAlive" }, raised.Select(e => e.SOLROTIAToolStripItem.ClickedItem.Name));
                 Assert.Equal(new object[] { settings, customer, info }, raised.Select(e => e.SenderClass));
                 Assert.IsType<TimeSpan>(raised[0].Value);
+            }
+        }
+
+        [Fact]
+        public void ConsoleDispatchesTheSynchRequestOfTheCustomerView()
+        {
+            using (TelnoTia.Presenter.Console console = new TelnoTia.Presenter.Console())
+            {
+                console.SOLROTIAToolStripItemClicked += (s, e) => { };
+                console.SOLROTIAMessageChanged += (s, e) => { };
+                console.SOLROTIAMessageChangedFP += (s, e) => { };
+                ucCustomerPrimary customer = new ucCustomerPrimary();
+                console.RegisterView(customer);
+                using (Show(customer))
+                using (AnswerYes())
+                    Click(customer, "cmdAutoSynch");
+                // Without a service the synch fails, and a failed synch marks the connection broken.
+                Assert.True(console.IsConnectToServiceBroken);
             }
         }
     }
