@@ -308,5 +308,55 @@ namespace Suite.Tests
                 Assert.True(console.IsConnectToServiceBroken);
             }
         }
+    
+        [Fact]
+        public void ConsoleAsksTheProtectionServerDataForTheOnlineRequest()
+        {
+            List<string> commands = new List<string>();
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            // A service stand-in on loopback: it records each command and answers STOP.
+            System.Threading.Thread service = new System.Threading.Thread(() =>
+            {
+                using (TcpClient client = listener.AcceptTcpClient())
+                {
+                    NetworkStream stream = client.GetStream();
+                    stream.ReadTimeout = 10000;
+                    byte[] piece = new byte[8192];
+                    try
+                    {
+                        for (int count; (count = stream.Read(piece, 0, piece.Length)) > 0; )
+                        {
+                            byte[] body = new byte[count - 4];
+                            Array.Copy(piece, 2, body, 0, body.Length);
+                            lock (commands)
+                                commands.Add(Encoding.UTF8.GetString(new Serialization().Decrypt(body, new Constants().BrandName)));
+                            byte[] answer = new byte[] { 0xFF, 0xFE }.Concat(Encoding.ASCII.GetBytes("STOP|")).Concat(new byte[] { 0xFF, 0xFE }).ToArray();
+                            stream.Write(answer, 0, answer.Length);
+                        }
+                    }
+                    catch (IOException) { }
+                }
+            });
+            service.Start();
+            using (TelnoTia.Presenter.Console console = new TelnoTia.Presenter.Console())
+            {
+                console.SOLROTIAToolStripItemClicked += (s, e) => { };
+                console.SOLROTIAMessageChanged += (s, e) => { };
+                console.SOLROTIAMessageChangedFP += (s, e) => { };
+                object methods = typeof(TelnoTia.Presenter.Console).GetField("modelConsoleMethods", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(console);
+                ModelTCP tcp = (ModelTCP)methods.GetType().GetField("modelTCP", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(methods);
+                string msgErr = null;
+                Assert.True(tcp.Open(new IPDPS { HostNameOrAddress = "127.0.0.1", HostPort = ((IPEndPoint)listener.LocalEndpoint).Port }, false, ref msgErr), msgErr);
+                ucCustomerPrimary customer = new ucCustomerPrimary();
+                console.RegisterView(customer);
+                using (Show(customer))
+                    Click(customer, "cmdCertOnlineRequest");
+                tcp.Close();
+            }
+            service.Join(10000);
+            listener.Stop();
+            Assert.Contains(commands, c => c.StartsWith("SOLROTIA_DATAPS;"));
+        }
     }
 }
