@@ -634,6 +634,7 @@ namespace DPService
                             {
                                 solrotiaPresenter.ExamineInput(theSockId, this.isServiceStopped, this.isServicePaused, false);
                             }
+                            isServiceStopped = isServiceStopped || solrotiaPresenter.IsServiceStopped;
                             theSockId.DataBufferTotal = new byte[0];
                             theSockId.IsReceptionStarted = false;
                         }
@@ -1110,7 +1111,7 @@ namespace DPService
                 {
                     WriteDebug("InitializeUDP IsBusy...");
                     CheckIP checkIP = new CheckIP();
-                    if (checkIP.IsBusy(this.constants.ServicePortUDPDefault, ProtocolType.Tcp, ref this.msgErrorPort))
+                    if (checkIP.IsBusy(this.constants.ServicePortUDPDefault, ProtocolType.Udp, ref this.msgErrorPort))
                     {
                         WriteDebug("La porta UDP risulta occupata. Ricerca di una porta UDP libera.");
                         WriteDebug("La porta UDP risulta occupate. Ricerca di una porta UDP libera.");
@@ -1177,7 +1178,7 @@ namespace DPService
             }
             catch (Exception ex)
             {
-                ret = true;
+                ret = false;
                 WriteDebug("Errore nell'inizializzazione della porta UDP (fase " + iStep.ToString() + ") : " + ex.Message);
             }
             return ret;

@@ -110,6 +110,9 @@ namespace DPService.Model {
 			modelService.Services = new List<ServicesInfo>();
 			modelService.Counters = new List<CountersInfo>();
 			modelService.Domain = new List<DomainInfo>();
+			modelService.Customers = new List<CustomersInfo>();
+			modelService.Products = new List<ProductsInfo>();
+			modelService.CustomerPrimaryCurrent = new CustomerPrimary();
 			// The number of slots is capped at 510. With maxSockets 600, slots 0..509 are created,
 			// and FindSocketByID returns null for higher IDs.
 			if (maxSockets > 510) {

@@ -141,10 +141,6 @@ namespace DPService.Presenter
 			}
 		}
 
-		/// <summary>
-		/// Looks for duplicates in request's list but adds to requestFromConsole's list, so
-		/// repeated calls can add the same address more than once.
-		/// </summary>
 		public void AddProxyClient2(ProxyClientAddress proxyClientAddressReceived)
 		{
 			bool _exist = false;
@@ -164,7 +160,7 @@ namespace DPService.Presenter
 			{
 				this.utility.DebugWrite(string.Format("Aggiunto proxy client: {0}:{1}", proxyClientAddressReceived.NameOrAddress, proxyClientAddressReceived.Port), true, true);
 
-				this.requestFromConsole.ProxyClientsAddressList.Add(proxyClientAddressReceived);
+				this.request.ProxyClientsAddressList.Add(proxyClientAddressReceived);
 			}
 		}
 
@@ -178,6 +174,8 @@ namespace DPService.Presenter
 			return this.requestFromConsole.ProxyClientsAddressList.Count;
 		}
 		#endregion
+
+		public bool IsServiceStopped { get { return requestFromConsole.IsServiceStopped; } }
 
 		#region Method Install Update
 		public bool CheckIsDomainOpen(string checkDomain)
@@ -541,6 +539,7 @@ namespace DPService.Presenter
 			modelService.RequestRefused = 0;
 			modelService.RequestQueued = 0;
 			modelService.Host = endPointLocal.ToString();
+			modelService.DPServiceIP = new IPDPS() { HostNameOrAddress = Dns.GetHostName(), HostPort = endPointLocal.Port };
 			modelService.MaxConnection = 128;
 
 			#region NAT Keep Alive

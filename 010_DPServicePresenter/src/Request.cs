@@ -221,7 +221,7 @@ namespace DPService.Presenter
 						}
 						try
 						{
-							this.modelServiceMethods.SetInternalDate(this.utility.DebugWrite(), socketInfo.CurrentDate, this.utility.getDBDateTime());
+							this.modelServiceMethods.SetInternalDate(this.utility.getDBStorageDateTime(), socketInfo.CurrentDate, this.utility.getDBDateTime());
 						}
 						catch
 						{
@@ -418,7 +418,7 @@ namespace DPService.Presenter
 							}
 							else
 							{
-								serverIDSended = -4;
+								nrOperation = -4;
 							}
 							switch(nrOperation)
 							{

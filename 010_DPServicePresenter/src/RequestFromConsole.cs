@@ -29,6 +29,7 @@ namespace DPService.Presenter
         private bool isWithDetails = true;
         private SocketPacketUP socketDataRAC;
         private bool isServiceStopped;
+        public bool IsServiceStopped { get { return isServiceStopped; } }
 
         private Version serviceVersion = new Version();
 
@@ -226,8 +227,8 @@ namespace DPService.Presenter
                     try
                     {
                         byte[] objToDeserializeX = new Serialization().Decrypt(commandByte, this.brandName);
-                        requestObjectDecrypted1 = new byte[objToDeserializeX.Length - 7];
-                        Array.Copy(objToDeserializeX, 7, requestObjectDecrypted1, 0, requestObjectDecrypted1.Length);
+                        requestObjectDecrypted1 = new byte[objToDeserializeX.Length - "SOLROTIA_CC;".Length];
+                        Array.Copy(objToDeserializeX, "SOLROTIA_CC;".Length, requestObjectDecrypted1, 0, requestObjectDecrypted1.Length);
 						this.modelServiceMethods.FindAndCloseConnForce(new SOLROTIA.Model.Methods().DeserializeSocketRequest(requestObjectDecrypted1));
                         message.Append("Connessione chiusa.|PASS|");
                         currentSocketSendByte = currentSocketSend(socketData, ToSend(message));
@@ -541,8 +542,8 @@ namespace DPService.Presenter
                     if (this.modelService.CustomerPrimaryCurrent.CustomerCode != 0)
                     {
                         requestObjectDecrypted = new Serialization().Decrypt(commandByte, this.brandName);
-                        requestSL = new byte[requestObjectDecrypted.Length - 8];
-                        Array.Copy(requestObjectDecrypted, 8, requestSL, 0, requestSL.Length);
+                        requestSL = new byte[requestObjectDecrypted.Length - "SOLROTIA_RSL;".Length];
+                        Array.Copy(requestObjectDecrypted, "SOLROTIA_RSL;".Length, requestSL, 0, requestSL.Length);
                         this.CallWS(RequestTypePlus.Put_Sync, requestCodeC, requestSL, -1, -1, string.Empty, isAllOk, true);
                         message.Append("Richiesta sotto licenza importata|PASS|");
                     }
@@ -742,8 +743,8 @@ namespace DPService.Presenter
             }
 
             if (string.IsNullOrEmpty(registryShareName)) { registryShareName = string.Empty; }
-            if (string.IsNullOrEmpty(registryShareName)) { registrySharePath = string.Empty; }
-            if (string.IsNullOrEmpty(registryShareName)) { registrySharePathFull = string.Empty; }
+            if (string.IsNullOrEmpty(registrySharePath)) { registrySharePath = string.Empty; }
+            if (string.IsNullOrEmpty(registrySharePathFull)) { registrySharePathFull = string.Empty; }
             registrySharePathFullResult = registrySharePathFull;
 
             this.utility.DebugWrite(string.Format("registryShareName: {0} - registrySharePath: {1} - registrySharePathFull: {2} - registrySharePathFullResult: {3}", registryShareName, registrySharePath, registrySharePathFull, registrySharePathFullResult), true);

@@ -144,7 +144,7 @@ namespace DPService.Presenter
 			{
 				rp = RequestTypePlus.ManageBlackList;
 			}
-			if (stringCommandproperties[0].StartsWith("AUTOUPDATE") & rp.Equals(RequestTypePlus.Sconosciuto))
+			if (stringCommandproperties[0].StartsWith("AUTOUPDATE") && !stringCommandproperties[0].StartsWith("AUTOUPDATE_NOD") & rp.Equals(RequestTypePlus.Sconosciuto))
 			{
 				rp = RequestTypePlus.GetAutoUpdate;
 				if (stringCommandproperties.Length >= 2)

@@ -1,0 +1,248 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using DPService.Presenter;
+using SOLROTIA.Common;
+using SOLROTIA.Model;
+using SOLROTIA.Plugin;
+using Xunit;
+
+namespace Suite.Tests
+{
+    /// <summary>One service engine for the jobs that leave its state as they found it.</summary>
+    public sealed class DPServiceFixture : IDisposable
+    {
+        public readonly DPServiceHost Host;
+
+        public DPServiceFixture()
+        {
+            CommonTestSettings.Apply();
+            // Keeps the UDP proxy-client registration open (it closes when the background worker starts).
+            Constants.Settings["TsBackgroundWorkerStart"] = "01:00:00";
+            Host = new DPServiceHost();
+        }
+
+        public void Dispose()
+        {
+            Host.Dispose();
+        }
+    }
+
+    public class DPServiceTests : IClassFixture<DPServiceFixture>
+    {
+        private const string ClientFields = ";1;2;3;{0};5;100;1;BAV;;20261213;user";
+        private readonly DPServiceHost host;
+
+        public DPServiceTests(DPServiceFixture fixture)
+        {
+            host = fixture.Host;
+        }
+
+        private static string Client(string command, int serverID = 0)
+        {
+            return command + string.Format(ClientFields, serverID);
+        }
+
+        private static int ServerID(string answer)
+        {
+            return Convert.ToInt32(answer.Split(';')[4]);
+        }
+
+        private static byte[] Bytes(string latin1)
+        {
+            return Encoding.GetEncoding("ISO-8859-1").GetBytes(latin1);
+        }
+
+        [Fact]
+        public void EncryptedFrame_IsDecryptedWithTheBrandName_AndDispatched()
+        {
+            Assert.Equal(new List<string> { "PASS;1;2;3;0" }, host.Send(Client("ISNEW")));
+        }
+
+        [Fact]
+        public void DiscoveryProbe_GetsTheServiceAddress()
+        {
+            string reply = host.Probe("SOLROTIA|CLIENT|EXTFIND");
+            Assert.StartsWith("SOLROTIA|EXTSERVER|", reply);
+            Assert.Contains("127.0.0.1:" + host.TcpPort + "|MELRENO|", reply);
+        }
+
+        [Fact]
+        public void ProxyClientRegistration_IsCountedOnce()
+        {
+            host.Probe("PROXYSOLROTIA|CLIENT|CONN|127.0.0.1|3128");
+            Assert.EndsWith("|1", host.Probe("PROXYSOLROTIA|CLIENT|CONN|127.0.0.1|3128"));
+        }
+
+        [Fact]
+        public void ClientConnection_IsOpenedRefusedAsDuplicateKeptAliveAndClosed()
+        {
+            string goon = host.Send(Client("CONN")).Single();
+            Assert.StartsWith("GOON;1;2;3;", goon);
+            Assert.StartsWith("DUPL;", host.Send(Client("CONN")).Single());
+            Assert.Equal("PASS;1;2;3;" + ServerID(goon), host.Send(Client("LIVE", ServerID(goon))).Single());
+            Assert.Equal("CLRS;1;2;3;" + ServerID(goon), host.Send(Client("EXIT", ServerID(goon))).Single());
+            Assert.StartsWith("STOP;", host.Send(Client("LIVE", ServerID(goon))).Single());
+        }
+
+        [Fact]
+        public void ModuleOpen_WithNoLicence_IsRefused_AndCloseOfAModuleNeverOpened_IsNotAnswered()
+        {
+            using (TcpClient client = host.Connect())
+            {
+                int serverID = ServerID(DPServiceHost.Send(client, Client("CONN")).Single());
+                Assert.StartsWith("STOP;", DPServiceHost.Send(client, Client("E011", serverID)).Single());
+                Assert.Empty(DPServiceHost.Send(client, Client("U011", serverID), timeout: 1500));
+                Assert.StartsWith("CLRS;", DPServiceHost.Send(client, Client("EXIT", serverID)).Single());
+            }
+        }
+
+        [Fact]
+        public void LicenceQueries_WithNoLicence_AnswerStop()
+        {
+            foreach (string command in new[] { "CHECK1234", "GR05", "GD01", "GT01", "C301005", "C4010000005" })
+            {
+                Assert.Equal(command + ": STOP;1;2;3;0", command + ": " + host.Send(Client(command)).Single());
+            }
+        }
+
+        [Fact]
+        public void OpenConnQueries_AnswerCountVersionAndInfo()
+        {
+            Assert.Equal("INFO;1;2;3;0;1.0.0.0", host.Send(Client("OPENCONN_VERSION")).Single());
+            Assert.Matches(@"^INFO;1;2;3;0;\d+$", host.Send(Client("OPENCONN")).Single());
+            Assert.Equal("INFO;1;2;3;0;", host.Send(Client("GETINFO" + Guid.Empty)).Single());
+        }
+
+        [Fact]
+        public void ConsoleLock_SecondConsoleIsLocked()
+        {
+            using (TcpClient first = host.Connect())
+            using (TcpClient second = host.Connect())
+            {
+                Assert.Equal("PASS|", DPServiceHost.Send(first, "SOLROTIA_UPDCONSOLE", 2)[1]);
+                Assert.EndsWith("|LOCK|", DPServiceHost.Send(second, "SOLROTIA_UPDCONSOLE", 2)[1]);
+            }
+        }
+
+        [Fact]
+        public void GetData_SendsTheModelToTheConsole()
+        {
+            List<string> answer = host.Send("DPSC_GETDATA", 2);
+            SOLROTIA.Model.Main model = new SOLROTIA.Model.Methods().DeserializeModelShared(Bytes(answer[0]));
+            Assert.Equal(host.TcpPort, model.DPServiceIP.HostPort);
+            Assert.Equal("PASS|", answer[1]);
+        }
+
+        [Fact]
+        public void GetModelProxy_SendsTheServiceProxy()
+        {
+            List<string> answer = host.Send("DPSC_GETMODELPROXY", 2);
+            Assert.IsType<SOLROTIA.Model.Proxy>(new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Deserialize(new MemoryStream(Bytes(answer[0]))));
+        }
+
+        [Fact]
+        public void KeepAlive_IsSavedAndExpiredConnectionsAreClosed()
+        {
+            Assert.Equal("PASS|", host.Send("SOLROTIA_KA;0;7;0;", 2)[1]);
+            Assert.Equal("0;7;0", File.ReadAllText(new Utils("Service").KeepAliveFullName.ToString()));
+            Assert.Equal("Connessioni scadute chiuse.|PASS|", host.Send("SOLROTIA_FAC;", 2)[1]);
+        }
+
+        [Fact]
+        public void ServicesTimeout_IsAnswered()
+        {
+            // Mono's registry has no HKLM\SYSTEM, so the pipe timeout cannot be written: STOP.
+            Assert.Equal("STOP|", host.Send("SOLROTIA_TA;30;", 2)[1]);
+        }
+
+        [Fact]
+        public void ForceClose_ClosesTheConnectionTheConsoleSendsBack()
+        {
+            int serverID = ServerID(host.Send(Client("CONN").Replace(";1;2;", ";7;2;")).Single());
+            SOLROTIA.Model.Main model = new SOLROTIA.Model.Methods().DeserializeModelShared(Bytes(host.Send("DPSC_GETDATA", 2)[0]));
+            byte[] connection = new SOLROTIA.Model.Methods().SerializeSocketRequest(model.RequestsQueueConn.Single(request => request.ServerID == serverID));
+            Assert.Equal("Connessione chiusa.|PASS|", host.Send("SOLROTIA_CC;", 2, binary: connection)[1]);
+            Assert.StartsWith("STOP;", host.Send(Client("LIVE", serverID).Replace(";1;2;", ";7;2;")).Single());
+        }
+
+        [Fact]
+        public void DeleteCache_IsAnswered()
+        {
+            Assert.Equal("Cache cancellata.|PASS|", host.Send("SOLROTIA_DELETECACHEDETAILS", 2)[1]);
+            Assert.Equal("Cache cancellata.|PASS|", host.Send("SOLROTIA_DELETECACHETOTAL", 2)[1]);
+        }
+
+        [Fact]
+        public void GetLog_SendsTheDaysLog()
+        {
+            List<string> answer = host.Send("SOLROTIA_GETLOG;" + DateTime.Now.ToString("yyyy;MM;dd"), 2);
+            Assert.Contains("Servizio operativo", answer[0]);
+            Assert.EndsWith("|PASS|", answer[1]);
+        }
+
+        [Fact]
+        public void SetAutoUpdate_WritesAndRemovesTheMarker()
+        {
+            string marker = new Utils("Service").NoAutoUpdateFullName.ToString();
+            Assert.Equal("PASS|", host.Send("SetAutoUpdate;False", 2)[1]);
+            Assert.True(File.Exists(marker));
+            Assert.Equal("PASS|", host.Send("SetAutoUpdate;True", 2)[1]);
+            Assert.False(File.Exists(marker));
+        }
+
+        [Fact]
+        public void Version_IsTheServiceVersion()
+        {
+            Assert.StartsWith("1.0.0.0;", host.Send("SOLROTIA_VERSION", 2)[1]);
+        }
+
+        [Fact]
+        public void ProtectionServerData_WithNoFile_AnswersStop()
+        {
+            Assert.Equal("STOP|", host.Send("SOLROTIA_DATAPS", 2)[1]);
+        }
+
+        [Fact]
+        public void GetAllCustomers_IsAnsweredInPlainText()
+        {
+            Assert.Equal(new List<string> { "" }, host.Send("GETALLCUSTOMERS", 1, plain: true));
+        }
+
+        [Fact]
+        public void Statistics_WithNoLicence_AnswersStop()
+        {
+            Assert.Equal("STOP", host.Send("SOLROTIA_STATISTICS").Single());
+        }
+
+        [Fact]
+        public void CertificateRequest_CarriesThisMachinesFingerprint()
+        {
+            List<string> answer = host.Send("SOLROTIA_CERT_O;" + string.Join(";", Enumerable.Range(1, 19)), 2);
+            CustomerRequest request = (CustomerRequest)new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Deserialize(new MemoryStream(Bytes(answer[0])));
+            Assert.StartsWith(new Melreno.PS.FingerprintManager().GetFingerprint("1") + "|", request.FingerPrint);
+            Assert.EndsWith("|PASS|", answer[1]);
+        }
+
+        [Fact]
+        public void ActivationAndSynch_ReachTheWebService_AndCarryItsRefusalBack()
+        {
+            using (ActivationStandIn standIn = new ActivationStandIn())
+            {
+                Constants.Settings["UrlWS"] = standIn.Url;
+                Assert.Equal("Errore : Get2 - " + ActivationService.Program.Refusal + " (Codice errore : 2)|STOP|",
+                    host.Send("SOLROTIA_RCA;" + string.Join(";", Enumerable.Range(1, 19)), 2)[1]);
+                // The licence re-sync runs only with no client connection open (the expired ones are closed first)
+                // and a licensee to re-sync: with none it stops before the web service.
+                host.Send("SOLROTIA_KA;0;0;0;", 2);
+                host.Send("SOLROTIA_FAC;", 2);
+                host.Send("SOLROTIA_KA;0;5;0;", 2);
+                Assert.Equal("Data Anagrafici non presenti.|STOP|", host.Send("SYNCH;", 2)[1]);
+            }
+        }
+    }
+}
