@@ -35,7 +35,12 @@ namespace Suite.Tests
                 Constants.Settings.Remove("ServicePortTCPDefault");
                 Constants.Settings.Remove("ServicePortUDPDefault");
             }
-            Core.Initialize();
+            // As in the service (a timer thread): with the test runner's context the background worker
+            // would sleep on one of the runner's threads.
+            SynchronizationContext context = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(null);
+            try { Core.Initialize(); }
+            finally { SynchronizationContext.SetSynchronizationContext(context); }
         }
 
         public static byte[] Frame(byte[] payload)
@@ -107,12 +112,12 @@ namespace Suite.Tests
             return answers;
         }
 
-        public string Probe(string message)
+        public string Probe(string message, int port = 0)
         {
             using (UdpClient udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
             {
                 byte[] bytes = Encoding.UTF8.GetBytes(message);
-                udp.Send(bytes, bytes.Length, new IPEndPoint(IPAddress.Loopback, UdpPort));
+                udp.Send(bytes, bytes.Length, new IPEndPoint(IPAddress.Loopback, port > 0 ? port : UdpPort));
                 udp.Client.ReceiveTimeout = 10000;
                 IPEndPoint from = new IPEndPoint(IPAddress.Any, 0);
                 return Encoding.UTF8.GetString(udp.Receive(ref from)).TrimEnd('\0');

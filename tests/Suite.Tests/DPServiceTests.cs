@@ -244,5 +244,81 @@ namespace Suite.Tests
                 Assert.Equal("Data Anagrafici non presenti.|STOP|", host.Send("SYNCH;", 2)[1]);
             }
         }
+    
+        [Fact]
+        public void Parser_TellsAutoUpdateNodFromAutoUpdate()
+        {
+            DPService.Model.SocketRequest info = new DPService.Model.SocketRequest();
+            StringBuilder extraData = new StringBuilder(), pinCode = new StringBuilder();
+            using (RequestType parser = new RequestType())
+            {
+                Assert.Equal(RequestTypePlus.GetAutoUpdate_NOD, parser.How(Encoding.UTF8.GetBytes("AUTOUPDATE_NOD;1"), info, ref extraData, ref pinCode));
+                Assert.Equal(RequestTypePlus.GetAutoUpdate, parser.How(Encoding.UTF8.GetBytes("AUTOUPDATE;1"), info, ref extraData, ref pinCode));
+            }
+        }
+
+        [Fact]
+        public void Version_SendsTheSharePathsEvenWithoutAShareName()
+        {
+            string key = "MELRENO\\Test" + Guid.NewGuid().ToString("N");
+            Constants.Settings["RegistryWy"] = key;
+            try
+            {
+                using (Microsoft.Win32.RegistryKey share = Microsoft.Win32.Registry.LocalMachine.CreateSubKey("Software\\" + key))
+                {
+                    share.SetValue("SharePath", "/srv/share");
+                    share.SetValue("SharePathFull", "/srv/share/SOLROTIA");
+                }
+                Assert.Equal("1.0.0.0;;/srv/share;/srv/share/SOLROTIA|PASS|", host.Send("SOLROTIA_VERSION", 2)[1]);
+            }
+            finally
+            {
+                Constants.Settings.Remove("RegistryWy");
+                Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree("Software\\" + key, false);
+            }
+        }
+
+        [Fact]
+        public void DiscoveryPort_WhenBusy_IsReplacedByAFreeOne()
+        {
+            using (Socket busy = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp) { ExclusiveAddressUse = true })
+            {
+                busy.Bind(new System.Net.IPEndPoint(System.Net.IPAddress.Any, 0));
+                int busyPort = ((System.Net.IPEndPoint)busy.LocalEndPoint).Port;
+                using (DPServiceHost second = new DPServiceHost(busyPort))
+                {
+                    Utils utils = new Utils("Service");
+                    string log = File.ReadAllText(Path.Combine(utils.DirLogFullName.ToString(), "PService_" + DateTime.Now.ToString("yyyy-MM-dd") + ".LOG"));
+                    int port = Convert.ToInt32(System.Text.RegularExpressions.Regex.Matches(log, @"Inizializzazione della porta UDP : (\d+) riuscita").Cast<System.Text.RegularExpressions.Match>().Last().Groups[1].Value);
+                    Assert.NotEqual(busyPort, port);
+                    Assert.Contains("127.0.0.1:" + second.TcpPort + "|", second.Probe("SOLROTIA|CLIENT|EXTFIND", port));
+                }
+            }
+        }
+
+        [Fact]
+        public void CertificateImport_WhoseFingerprintFails_SuspendsTheService()
+        {
+            Response certificate = new Response
+            {
+                Configurations = new List<Response_Config> { new Response_Config { ConfigCode = 1, CustomerCode = 1, ProductNumber = 1, License = LicenseType.Standard, PackageCode = "BAV", FingerPrint = "" } },
+                Customers = new List<Response_Customer> { new Response_Customer { CustomerCode = 1, CompanyName = "Ditta" } },
+                ModulesDetails = new List<Response_ModuleDetail>(), ServicesDetails = new List<Response_ServiceDetail>(),
+                CountersDetails = new List<Response_CounterDetail>(), Flags = new List<Response_Flag>(), Packages = new Dictionary<string, string>()
+            };
+            using (DPServiceHost service = new DPServiceHost())
+            {
+                try
+                {
+                    Assert.Equal("PASS;1;2;3;0", service.Send(Client("ISNEW")).Single());
+                    Assert.Equal("Certificato importato|PASS|", service.Send("SOLROTIA_CERT_I;", 2, binary: new SOLROTIA.Model.Methods().SerializeResponse(certificate))[1]);
+                    Assert.Equal("STOP;1;2;3;0;Servizio sospeso.", service.Send(Client("GR05")).Single());
+                }
+                finally
+                {
+                    service.Send("SOLROTIA_DELETECACHETOTAL", 2);
+                }
+            }
+        }
     }
 }
