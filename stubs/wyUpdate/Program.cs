@@ -1,8 +1,9 @@
 // STAND-IN of wyUpdate.exe, the third-party updater that the service's and the console's Updater
 // classes start from their own folder; the real tool can't be had here.
 // The package is a zip on the share (-server="<share>\<short>\ServiceUpd|ConsoleUpd\wyserver*.zip")
-// holding the program files and a Version.txt with a "Version=x.y.z" line. The installed version is the
-// "Version=" line of the -cdata file when it exists, else of VersionUpd.txt or Version.txt beside this exe.
+// holding the program files. The versions are "Version=x.y.z" lines: when the client data file (-cdata,
+// relative to this exe's folder) exists, of that file installed and of the package's entry of that name;
+// otherwise of VersionUpd.txt or Version.txt beside this exe and of the package's Version.txt.
 //   check:   /quickcheck /justcheck /noerr /outputinfo="<file>" -cdata= -server= -updatepath=
 //            writes what it found to the output file; exit 2 = update available, 0 = none, 1 = error.
 //   install: /fromservice or /skipinfo -logfile="<file>" -cdata= -server= -updatepath=
@@ -35,11 +36,12 @@ namespace wyUpdate
             int exitCode;
             try
             {
-                Version installed = ReadVersion(new[] { Path.Combine(folder, Get(switches, "cdata")), Path.Combine(folder, "VersionUpd.txt"), Path.Combine(folder, "Version.txt") }
+                string clientData = Path.Combine(folder, Get(switches, "cdata"));
+                Version installed = ReadVersion(new[] { clientData, Path.Combine(folder, "VersionUpd.txt"), Path.Combine(folder, "Version.txt") }
                     .Where(File.Exists).Select(File.ReadAllLines).FirstOrDefault(), "installed");
                 using (ZipArchive package = ZipFile.OpenRead(server))
                 {
-                    ZipArchiveEntry versionEntry = package.GetEntry("Version.txt");
+                    ZipArchiveEntry versionEntry = package.GetEntry(File.Exists(clientData) ? Path.GetFileName(clientData) : "Version.txt");
                     Version available;
                     using (StreamReader reader = new StreamReader(versionEntry == null ? Stream.Null : versionEntry.Open()))
                     {
