@@ -343,11 +343,14 @@ namespace DPService
         private ProcessStartInfo GetUpdater()
         {
             //Strip the name of the file out of the CodeBase url
-            return new ProcessStartInfo()
+            var startInfo = new ProcessStartInfo()
             {
                 WorkingDirectory = new Uri(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase)).LocalPath,
                 FileName = "wyUpdate.exe"
             };
+            // Windows looks for the file in WorkingDirectory, Mono in the current directory: name it in full.
+            startInfo.FileName = Path.Combine(startInfo.WorkingDirectory, startInfo.FileName);
+            return startInfo;
         }
 
         /// <summary>

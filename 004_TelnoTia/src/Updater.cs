@@ -354,6 +354,8 @@ namespace TelnoTia
                                            WorkingDirectory = new Uri(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)).LocalPath,
                                            FileName = "wyUpdate.exe",
                                        };
+            // Windows looks for the file in WorkingDirectory, Mono in the current directory: name it in full.
+            psi.FileName = Path.Combine(psi.WorkingDirectory, psi.FileName);
             return psi;
         }
 
