@@ -32,6 +32,7 @@ namespace Suite.Tests
         }
     }
 
+    [Collection("UrlWS")]
     public class DPServiceTests : IClassFixture<DPServiceFixture>
     {
         private const string ClientFields = ";1;2;3;{0};5;100;1;BAV;;20261213;user";

@@ -5,6 +5,8 @@ using Xunit;
 
 namespace Suite.Tests
 {
+    // Runs apart from the other tests that set Constants.Settings["UrlWS"].
+    [Collection("UrlWS")]
     public class GatewayTests
     {
         public GatewayTests()
