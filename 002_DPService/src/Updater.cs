@@ -345,7 +345,7 @@ namespace DPService
             //Strip the name of the file out of the CodeBase url
             var startInfo = new ProcessStartInfo()
             {
-                WorkingDirectory = new Uri(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase)).LocalPath,
+                WorkingDirectory = System.IO.Path.GetDirectoryName(new Uri(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath),
                 FileName = "wyUpdate.exe"
             };
             // Windows looks for the file in WorkingDirectory, Mono in the current directory: name it in full.

@@ -351,7 +351,7 @@ namespace TelnoTia
         {
             ProcessStartInfo psi = new ProcessStartInfo
                                        {
-                                           WorkingDirectory = new Uri(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)).LocalPath,
+                                           WorkingDirectory = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath),
                                            FileName = "wyUpdate.exe",
                                        };
             // Windows looks for the file in WorkingDirectory, Mono in the current directory: name it in full.

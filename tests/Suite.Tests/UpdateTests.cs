@@ -1,10 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Text;
 using System.Threading;
 using DPService.Model;
+using Microsoft.Win32;
 using SOLROTIA.Common;
+using SOLROTIA.Plugin;
 using Xunit;
 
 namespace Suite.Tests
@@ -78,6 +81,93 @@ namespace Suite.Tests
             File.Delete(Path.Combine(dir, "version.txt"));
             Exception error = Assert.Throws<Exception>(() => updateSoftware.Start(dir));
             Assert.StartsWith("Non è stato possibile determinare la versione da installare.", error.Message);
+        }
+
+        private static void Package(string zip, string entry, string version)
+        {
+            using (ZipArchive archive = ZipFile.Open(zip, ZipArchiveMode.Create))
+            using (StreamWriter writer = new StreamWriter(archive.CreateEntry(entry).Open()))
+            {
+                writer.WriteLine("Version=" + version);
+            }
+        }
+
+        /// <summary>The service's Updater with the share of HKLM\Software\&lt;RegistryWy&gt; SharePath pointed at share while it is made.</summary>
+        private static DPService.Updater ServiceUpdater(Utils utils, string share)
+        {
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"Software\" + new Constants().RegistryWy))
+            {
+                object sharePath = key.GetValue("SharePath");
+                key.SetValue("SharePath", share);
+                try
+                {
+                    return new DPService.Updater(utils);
+                }
+                finally
+                {
+                    if (sharePath == null)
+                        key.DeleteValue("SharePath");
+                    else
+                        key.SetValue("SharePath", sharePath);
+                }
+            }
+        }
+
+        [Fact]
+        public void ServiceUpdater_RunsTheUpdaterForANewerPackageOnlyAndReportsTheInstallAtTheNextStart()
+        {
+            string share = NewDir();
+            string updates = Path.Combine(share, "SOLROTIA", "ServiceUpd");
+            Directory.CreateDirectory(updates);
+            string wyc = "UpdateTests.Service.wyc";
+            string installed = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, wyc);
+            File.WriteAllText(installed, "Version=1.0" + Environment.NewLine);
+            Package(Path.Combine(updates, "wyserverDPService.zip"), wyc, "2.0");
+            File.WriteAllText(Path.Combine(updates, "protectioneserviceoffline.all.to.1.0.zip"), string.Empty);
+            Utils utils = new Utils("UpdateTestsService");
+            string checkLog = Path.Combine(utils.DirWorkFullName.ToString(), "SOLROTIA.CheckUpdateServiceOffline.log");
+            string updateLog = Path.Combine(utils.DirWorkFullName.ToString(), "SOLROTIA.UpdateServiceOffline.log");
+            File.Delete(checkLog);
+            DPService.Updater updater = ServiceUpdater(utils, share);
+            updater.VersionInstalled = new Version(1, 0);
+
+            Assert.Equal(1, updater.Start(wyc));
+            Assert.False(File.Exists(checkLog));
+
+            File.WriteAllText(Path.Combine(updates, "protectioneserviceoffline.all.to.2.0.zip"), string.Empty);
+            Assert.Equal(2, updater.Start(wyc));
+            Assert.Contains("Update available: version 2.0 (installed 1.0)", File.ReadAllText(checkLog));
+            WaitFor(() => File.Exists(updateLog) && File.ReadAllText(updateLog).Contains("Updated successfully"));
+            Assert.Equal("Version=2.0", File.ReadAllText(installed).Trim());
+
+            Assert.Equal(0, updater.Start(wyc));
+            Assert.False(File.Exists(updateLog));
+            File.Delete(installed);
+        }
+
+        [Fact]
+        public void ServiceUpdater_ReportsAFailedInstallAndAFailedCheckWithoutUpdating()
+        {
+            string share = NewDir();
+            string updates = Path.Combine(share, "SOLROTIA", "ServiceUpd");
+            Directory.CreateDirectory(updates);
+            File.WriteAllText(Path.Combine(updates, "wyserverDPService.zip"), "not a zip");
+            File.WriteAllText(Path.Combine(updates, "protectioneserviceoffline.all.to.2.0.zip"), string.Empty);
+            Utils utils = new Utils("UpdateTestsServiceErrors");
+            string checkLog = Path.Combine(utils.DirWorkFullName.ToString(), "SOLROTIA.CheckUpdateServiceOffline.log");
+            string updateLog = Path.Combine(utils.DirWorkFullName.ToString(), "SOLROTIA.UpdateServiceOffline.log");
+            File.WriteAllText(updateLog, "Error: the files are in use");
+            File.Delete(checkLog);
+            DPService.Updater updater = ServiceUpdater(utils, share);
+            updater.VersionInstalled = new Version(1, 0);
+
+            Assert.Equal(1, updater.Start("clientOffline.wyc"));
+            Assert.False(File.Exists(updateLog));
+            Assert.False(File.Exists(checkLog));
+
+            Assert.Equal(1, updater.Start("clientOffline.wyc"));
+            Assert.Contains("Error: ", File.ReadAllText(checkLog));
+            Assert.False(File.Exists(updateLog));
         }
     }
 }
