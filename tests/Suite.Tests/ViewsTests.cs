@@ -18,6 +18,7 @@ namespace Suite.Tests
     /// <summary>
     /// The console's views (007) and presenter (006), created and shown under Xvfb.
     /// </summary>
+    [Collection("Console config")]
     public class ViewsTests
     {
         static readonly Guid G1 = Guid.NewGuid(), G2 = Guid.NewGuid(), G3 = Guid.NewGuid();
