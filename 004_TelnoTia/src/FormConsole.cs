@@ -318,6 +318,7 @@ namespace TelnoTia
 
             ProxySetup proxySetup = new ProxySetup();
             this.console.GetModelServiceLocal(ref proxySetup);
+            proxySetup = proxySetup ?? new ProxySetup();   // no local proxy file: no proxy
             Proxy proxy = new Proxy();
             proxy.ProxySet = proxySetup.ProxySet;
             proxy.ProxyAddress = proxySetup.ProxyAddress;
