@@ -1,6 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
 using SOLROTIA.Common;
 using SOLROTIA.Plugin;
 using TelnoTia.Model;
@@ -183,6 +187,43 @@ namespace Suite.Tests
 
             Assert.Equal(-1, response.Status);
             Assert.Equal(new List<string> { "Servizio non collegato." }, response.message);
+        }
+
+        [Fact]
+        public void ReceivePlus_FindsTheMessageFrame_WhenTheClassPartHoldsFrameMarks_AndComesInPieces()
+        {
+            TcpListener peer = new TcpListener(IPAddress.Loopback, 0);
+            peer.Start();
+            try
+            {
+                ModelTCP modelTCP = new ModelTCP(new Main());
+                IPDPS address = new IPDPS();
+                address.HostNameOrAddress = "127.0.0.1";
+                address.HostPort = ((IPEndPoint)peer.LocalEndpoint).Port;
+                string msgErr = null;
+                Assert.True(modelTCP.Open(address, false, ref msgErr), msgErr);
+                byte[] classPart = { 1, 0xFF, 0xFE, 0xFF, 0xFE, 2 };
+                List<byte> reply = new List<byte>(DPServiceHost.Frame(classPart));
+                reply.AddRange(DPServiceHost.Frame(new Serialization().Crypt(Encoding.ASCII.GetBytes("Fatto.|PASS|"), new Constants().BrandName)));
+                using (Socket service = peer.AcceptSocket())
+                {
+                    service.Send(reply.GetRange(0, 5).ToArray());
+                    Thread.Sleep(300);
+                    service.Send(reply.GetRange(5, reply.Count - 5).ToArray());
+
+                    byte[] buffer = null;
+                    ResponseMessage response = modelTCP.ReceivePlus(ref buffer, TimeSpan.FromSeconds(5), TimeSpan.FromSeconds(5));
+
+                    Assert.Equal(0, response.Status);
+                    Assert.Equal("Fatto.|PASS|", response.message[0]);
+                    Assert.Equal(classPart, buffer);
+                }
+                modelTCP.Dispose();
+            }
+            finally
+            {
+                peer.Stop();
+            }
         }
     }
 }
