@@ -106,6 +106,8 @@ namespace Suite.Tests
             first.TCPStop();
             string msgErr = null;
             Assert.True(second.TCPStart(ref msgErr), msgErr);
+            // As the presenter's ConnectToService, wait before the lock: the service frees closed slots as it sees them.
+            Thread.Sleep(500);
             Assert.Equal(1, second.UpdateSocketConsole().Status);
         }
 
