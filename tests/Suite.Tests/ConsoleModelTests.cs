@@ -183,6 +183,16 @@ namespace Suite.Tests
         }
 
         [Fact]
+        public void GetRegistrationData_ReadsTheSingleFrameAnswerOfTheClientCommands()
+        {
+            ResponseMessage response = Connected(new Main()).GetRegistrationData(5, Guid.NewGuid());
+
+            // Without a licence the service answers STOP;<ids>, one frame, with no text for the console.
+            Assert.Equal(-1, response.Status);
+            Assert.Empty(response.message);
+        }
+
+        [Fact]
         public void ACommandWithoutConnection_IsStatusMinusOne()
         {
             ResponseMessage response = Console(new Main(), new Proxy()).GetModelConsole(false);
