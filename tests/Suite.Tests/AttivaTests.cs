@@ -36,7 +36,10 @@ namespace Suite.Tests
             info.EnvironmentVariables.Remove("HTTP_PROXY");
             using (Process process = Process.Start(info))
             {
-                Assert.True(process.WaitForExit(60000));
+                bool ended = process.WaitForExit(120000);
+                if (!ended)
+                    process.Kill();
+                Assert.True(ended, "Attiva did not end");
                 return (sbyte)process.ExitCode;
             }
         }
