@@ -17,17 +17,28 @@ namespace Suite.Tests
     /// with the setup stand-in) and the offline self-updates of the service (002 Updater) and the console
     /// (004 Updater), run with the wyUpdate stand-in. Both stand-ins are built into the test output.
     /// </summary>
-    public class UpdateTests
+    public class UpdateTests : IDisposable
     {
+        private readonly List<string> dirs = new List<string>();
+
         public UpdateTests()
         {
             CommonTestSettings.Apply();
         }
 
-        private static string NewDir()
+        public void Dispose()
+        {
+            foreach (string dir in dirs)
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        private string NewDir()
         {
             string dir = Path.Combine(Path.GetTempPath(), "UpdateTests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
+            dirs.Add(dir);
             return dir;
         }
 
@@ -40,7 +51,7 @@ namespace Suite.Tests
         }
 
         /// <summary>A folder holding the setup stand-in as SOLROTIA.EXE and a version.txt with the version it carries.</summary>
-        private static string SetupFolder(string version)
+        private string SetupFolder(string version)
         {
             string dir = NewDir();
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Setup.exe"), Path.Combine(dir, "SOLROTIA.EXE"));
@@ -168,6 +179,61 @@ namespace Suite.Tests
             Assert.Equal(1, updater.Start("clientOffline.wyc"));
             Assert.Contains("Error: ", File.ReadAllText(checkLog));
             Assert.False(File.Exists(updateLog));
+        }
+
+        /// <summary>The console's Updater on share, with its own work folder; returns the check and install log names.</summary>
+        private TelnoTia.Updater ConsoleUpdater(string share, out string checkLog, out string updateLog)
+        {
+            Utils utils = new Utils("UpdateTestsConsole");
+            checkLog = Path.Combine(utils.DirWorkFullName.ToString(), "SOLROTIA.CheckUpdateConsoleOffline.log");
+            updateLog = Path.Combine(utils.DirWorkFullName.ToString(), "SOLROTIA.UpdateConsoleOffline.log");
+            File.Delete(checkLog);
+            return new TelnoTia.Updater(utils, null, null, share, new string[3]);
+        }
+
+        [Fact]
+        public void ConsoleUpdater_ReportsNoUpdateWhenThePackageIsNotNewer()
+        {
+            string share = NewDir();
+            string updates = Path.Combine(share, "SOLROTIA", "ConsoleUpd");
+            Directory.CreateDirectory(updates);
+            string wyc = Path.Combine(share, "client.wyc");
+            File.WriteAllText(wyc, "Version=1.5" + Environment.NewLine);
+            Package(Path.Combine(updates, "wyserverTelnoTia.zip"), "client.wyc", "1.5");
+            string checkLog, updateLog;
+
+            ResponseMessage response = ConsoleUpdater(share, out checkLog, out updateLog).Start(wyc);
+
+            Assert.Equal(0, response.Status);
+            Assert.Equal(new[] { "Nessun aggiornamento disponibile." }, response.message);
+            Assert.Contains("No update: the package holds version 1.5, version 1.5 is installed", File.ReadAllText(checkLog));
+        }
+
+        [Fact]
+        public void ConsoleUpdater_ReportsTheOutcomeOfAnEarlierInstallOnceAndAFailedCheck()
+        {
+            string share = NewDir();
+            string updates = Path.Combine(share, "SOLROTIA", "ConsoleUpd");
+            Directory.CreateDirectory(updates);
+            File.WriteAllText(Path.Combine(updates, "wyserverTelnoTia.zip"), "not a zip");
+            string checkLog, updateLog;
+            TelnoTia.Updater updater = ConsoleUpdater(share, out checkLog, out updateLog);
+
+            File.WriteAllText(updateLog, "Updated successfully from version 1.0 to version 1.5 (3 files).");
+            ResponseMessage response = updater.Start("clientOffline.wyc");
+            Assert.Equal(0, response.Status);
+            Assert.Equal(new[] { "Aggiornamento terminato" }, response.message);
+            Assert.False(File.Exists(updateLog));
+
+            File.WriteAllText(updateLog, "Error: the files are in use");
+            response = updater.Start("clientOffline.wyc");
+            Assert.Equal(-1, response.Status);
+            Assert.Equal(new[] { "Aggiornamento terminato con ERRORI.", "Error: the files are in use" }, response.message);
+
+            response = updater.Start("clientOffline.wyc");
+            Assert.Equal(-1, response.Status);
+            Assert.Equal("Nessun aggiornamento disponibile.", response.message[0]);
+            Assert.Contains("Error: ", response.message[1]);
         }
     }
 }
