@@ -33,11 +33,13 @@ namespace TelnoTia.View
         private ToolStripButton cmdCerteMailImport;
         private ToolStripButton cmdAutoSetupProxy;
         private GroupBox groupBoxCustomer;
-        private TextBox textBoxCustomer;
-        private GroupBox groupBoxRequest;
-        private Label labelMessage;
-        private TextBox textBoxMessage;
-        private Label labelConAss;
+        private Label labelState;
+        private NumericUpDown textBoxCustomerCode;
+        private NumericUpDown textBoxProductNumber;
+        private TextBox textBoxSecretCode;
+        private ComboBox comboBoxCustomerType;
+        private TextBox textBoxCompanyName, textBoxAddress, textBoxNumAddress, textBoxCity, textBoxCAP, textBoxProvince, textBoxCountry;
+        private TextBox textBoxTelephon, textBoxEMail, textBoxFax, textBoxHeadQuarter, textBoxPartitaIVA, textBoxFiscalCode;
         private TextBox textBoxConAss1;
         private TextBox textBoxConAss2;
 
@@ -79,35 +81,54 @@ namespace TelnoTia.View
         }
 
         /// <summary>
-        /// Shows the current customer, or "Non attivato" while the service holds no customer.
+        /// Shows the current customer in the request fields; while the service holds no customer the
+        /// fields stay as typed, for the first activation request.
         /// </summary>
         public void RefreshDisplay()
         {
-            StringBuilder sb = new StringBuilder();
             CustomerPrimary c = customerPrimaryCurrent;
             if (c == null || c.CustomerCode == 0)
-                sb.AppendLine("Non attivato");
-            else
             {
-                sb.AppendFormat("{0} ({1}){2}", c.CompanyName, c.CustomerCode, Environment.NewLine);
-                sb.AppendFormat("{0}, {1}{2}", c.Address, c.NumAddress, Environment.NewLine);
-                sb.AppendFormat("{0} {1} ({2}) {3}{4}", c.CAP, c.City, c.Province, c.Country, Environment.NewLine);
-                sb.AppendFormat("P.IVA: {0}  Codice Fiscale: {1}{2}", c.PartitaIVA, c.FiscalCode, Environment.NewLine);
-                sb.AppendFormat("Tel.: {0}  Fax: {1}  eMail: {2}{3}", c.Telephon, c.Fax, c.EMail, Environment.NewLine);
-                sb.AppendFormat("Numero prodotto: {0}  Ultima sincronizzazione: {1}{2}", c.ProductNumber, c.LastSyncDate, Environment.NewLine);
+                labelState.Text = "Non attivato: inserire i dati del cliente e richiedere l'attivazione.";
+                return;
             }
-            textBoxCustomer.Text = sb.ToString();
+            labelState.Text = string.Format("Attivato. Ultima sincronizzazione: {0}", c.LastSyncDate);
+            textBoxCustomerCode.Value = Math.Max(0, c.CustomerCode);
+            textBoxProductNumber.Value = Math.Max(0, c.ProductNumber);
+            textBoxSecretCode.Text = c.SecretCode;
+            comboBoxCustomerType.SelectedItem = c.CustomerType;
+            textBoxCompanyName.Text = c.CompanyName;
+            textBoxAddress.Text = c.Address;
+            textBoxNumAddress.Text = c.NumAddress;
+            textBoxCity.Text = c.City;
+            textBoxCAP.Text = c.CAP;
+            textBoxProvince.Text = c.Province;
+            textBoxCountry.Text = c.Country;
+            textBoxTelephon.Text = c.Telephon;
+            textBoxEMail.Text = c.EMail;
+            textBoxFax.Text = c.Fax;
+            textBoxHeadQuarter.Text = c.HeadQuarter;
+            textBoxPartitaIVA.Text = c.PartitaIVA;
+            textBoxFiscalCode.Text = c.FiscalCode;
         }
 
         /// <summary>
-        /// The text sent with a request. With isConAss the two parts of the contrassegno follow,
-        /// trimmed and joined, after a ';'.
+        /// The request data as the service reads them after the command (010 RequestFromConsole
+        /// getRequestCode / getRequestCodeConAss): field 1 customer code, 2 product number, 11 eMail,
+        /// 13 head quarter, 14 secret code, 15 customer type, 18 and 19 the contrassegno (only with
+        /// isConAss); the other fields carry the rest of the customer data.
         /// </summary>
         public string GetMessageRequest(bool isConAss)
         {
-            if (isConAss)
-                return textBoxMessage.Text + ";" + GetMessageRequestConAss1().Trim() + GetMessageRequestConAss2().Trim();
-            return textBoxMessage.Text;
+            string[] fields = {
+                textBoxCustomerCode.Value.ToString("0"), textBoxProductNumber.Value.ToString("0"), textBoxCompanyName.Text,
+                textBoxAddress.Text, textBoxNumAddress.Text, textBoxCity.Text, textBoxCAP.Text, textBoxProvince.Text, textBoxCountry.Text,
+                textBoxTelephon.Text, textBoxEMail.Text, textBoxFax.Text, textBoxHeadQuarter.Text, textBoxSecretCode.Text,
+                comboBoxCustomerType.SelectedItem.ToString(), textBoxPartitaIVA.Text, textBoxFiscalCode.Text,
+                isConAss ? GetMessageRequestConAss1() : string.Empty, isConAss ? GetMessageRequestConAss2() : string.Empty };
+            for (int i = 0; i < fields.Length; i++)
+                fields[i] = (fields[i] ?? string.Empty).Replace(';', ',');
+            return string.Join(";", fields);
         }
         public string GetMessageRequestConAss1()
         {
@@ -124,9 +145,8 @@ namespace TelnoTia.View
         public ResponseMessage SendMail(string emailAddress, string attachFileFullName, bool isConAss, string conAss1, string conAss2)
         {
             StringBuilder body = new StringBuilder();
-            if (customerPrimaryCurrent != null)
-                body.AppendFormat("Cliente: {0} ({1}){2}", customerPrimaryCurrent.CompanyName, customerPrimaryCurrent.CustomerCode, Environment.NewLine);
-            body.AppendLine(textBoxMessage.Text);
+            body.AppendFormat("Cliente: {0} ({1}){2}", textBoxCompanyName.Text, textBoxCustomerCode.Value, Environment.NewLine);
+            body.AppendFormat("Numero prodotto: {0}{1}", textBoxProductNumber.Value, Environment.NewLine);
             if (isConAss)
                 body.AppendFormat("Contrassegno: {0}{1}{2}", conAss1, conAss2, Environment.NewLine);
             return new MailSender().Send(emailAddress, "Richiesta di attivazione", body.ToString(), attachFileFullName);
@@ -234,6 +254,27 @@ namespace TelnoTia.View
             return label;
         }
 
+        private TextBox NewBox(string label, int x, int y, int width, int labelWidth = 110)
+        {
+            TextBox box = new TextBox();
+            box.Location = new System.Drawing.Point(x + labelWidth, y);
+            box.Size = new System.Drawing.Size(width, 20);
+            this.groupBoxCustomer.Controls.Add(NewLabel(label, x, y + 3));
+            this.groupBoxCustomer.Controls.Add(box);
+            return box;
+        }
+
+        private NumericUpDown NewNumber(string label, int x, int y)
+        {
+            NumericUpDown number = new NumericUpDown();
+            number.Maximum = int.MaxValue;
+            number.Location = new System.Drawing.Point(x + 110, y);
+            number.Size = new System.Drawing.Size(150, 20);
+            this.groupBoxCustomer.Controls.Add(NewLabel(label, x, y + 3));
+            this.groupBoxCustomer.Controls.Add(number);
+            return number;
+        }
+
         private void InitializeComponent()
         {
             this.cmdAutoRequest = NewButton("cmdAutoRequest", "Richiesta di attivazione automatica", Properties.Resources.server_earth);
@@ -257,42 +298,43 @@ namespace TelnoTia.View
                 new ToolStripSeparator(), this.cmdCerteMailSend, this.cmdCerteMailImport, new ToolStripSeparator(), this.cmdAutoSetupProxy});
             this.toolStripMain.ItemClicked += new ToolStripItemClickedEventHandler(this.toolStripMain_ItemClicked);
 
-            this.textBoxCustomer = new TextBox();
-            this.textBoxCustomer.Name = "textBoxCustomer";
-            this.textBoxCustomer.Multiline = true;
-            this.textBoxCustomer.ReadOnly = true;
-            this.textBoxCustomer.Dock = DockStyle.Fill;
             this.groupBoxCustomer = new GroupBox();
             this.groupBoxCustomer.Name = "groupBoxCustomer";
             this.groupBoxCustomer.Text = "Cliente";
             this.groupBoxCustomer.Dock = DockStyle.Fill;
-            this.groupBoxCustomer.Controls.Add(this.textBoxCustomer);
-
-            this.labelMessage = NewLabel("Note della richiesta", 10, 22);
-            this.textBoxMessage = new TextBox();
-            this.textBoxMessage.Name = "textBoxMessage";
-            this.textBoxMessage.Location = new System.Drawing.Point(150, 19);
-            this.textBoxMessage.Size = new System.Drawing.Size(400, 20);
-            this.labelConAss = NewLabel("Contrassegno", 10, 50);
-            this.textBoxConAss1 = new TextBox();
-            this.textBoxConAss1.Name = "textBoxConAss1";
-            this.textBoxConAss1.Location = new System.Drawing.Point(150, 47);
-            this.textBoxConAss1.Size = new System.Drawing.Size(120, 20);
-            this.textBoxConAss2 = new TextBox();
-            this.textBoxConAss2.Name = "textBoxConAss2";
-            this.textBoxConAss2.Location = new System.Drawing.Point(280, 47);
-            this.textBoxConAss2.Size = new System.Drawing.Size(120, 20);
-            this.groupBoxRequest = new GroupBox();
-            this.groupBoxRequest.Name = "groupBoxRequest";
-            this.groupBoxRequest.Text = "Richiesta";
-            this.groupBoxRequest.Dock = DockStyle.Bottom;
-            this.groupBoxRequest.Height = 80;
-            this.groupBoxRequest.Controls.AddRange(new Control[] { this.labelMessage, this.textBoxMessage, this.labelConAss, this.textBoxConAss1, this.textBoxConAss2 });
+            this.labelState = NewLabel(string.Empty, 10, 20);
+            this.groupBoxCustomer.Controls.Add(this.labelState);
+            this.textBoxCustomerCode = NewNumber("Codice cliente", 10, 46);
+            this.textBoxProductNumber = NewNumber("Numero prodotto", 300, 46);
+            this.textBoxSecretCode = NewBox("Codice segreto", 10, 72, 150);
+            this.textBoxSecretCode.UseSystemPasswordChar = true;
+            this.comboBoxCustomerType = new ComboBox();
+            this.comboBoxCustomerType.DropDownStyle = ComboBoxStyle.DropDownList;
+            this.comboBoxCustomerType.Items.AddRange(new object[] { CustomerRequestType.Domain, CustomerRequestType.Group });
+            this.comboBoxCustomerType.SelectedIndex = 0;
+            this.comboBoxCustomerType.Location = new System.Drawing.Point(410, 72);
+            this.comboBoxCustomerType.Size = new System.Drawing.Size(150, 21);
+            this.groupBoxCustomer.Controls.Add(NewLabel("Tipo", 300, 75));
+            this.groupBoxCustomer.Controls.Add(this.comboBoxCustomerType);
+            this.textBoxCompanyName = NewBox("Ragione sociale", 10, 98, 440);
+            this.textBoxAddress = NewBox("Indirizzo", 10, 124, 300);
+            this.textBoxNumAddress = NewBox("N.", 430, 124, 60, 30);
+            this.textBoxCity = NewBox("Citta'", 10, 150, 200);
+            this.textBoxCAP = NewBox("CAP", 330, 150, 60, 40);
+            this.textBoxProvince = NewBox("Prov.", 440, 150, 40, 40);
+            this.textBoxCountry = NewBox("Nazione", 530, 150, 80, 60);
+            this.textBoxTelephon = NewBox("Telefono", 10, 176, 150);
+            this.textBoxFax = NewBox("Fax", 300, 176, 150);
+            this.textBoxEMail = NewBox("eMail", 10, 202, 300);
+            this.textBoxHeadQuarter = NewBox("Sede", 10, 228, 300);
+            this.textBoxPartitaIVA = NewBox("Partita IVA", 10, 254, 150);
+            this.textBoxFiscalCode = NewBox("Codice fiscale", 300, 254, 150);
+            this.textBoxConAss1 = NewBox("Contrassegno", 10, 280, 150);
+            this.textBoxConAss2 = NewBox(string.Empty, 300, 280, 150);
 
             this.Name = "ucCustomerPrimary";
-            this.Size = new System.Drawing.Size(600, 300);
+            this.Size = new System.Drawing.Size(700, 350);
             this.Controls.Add(this.groupBoxCustomer);
-            this.Controls.Add(this.groupBoxRequest);
             this.Controls.Add(this.toolStripMain);
         }
     }

@@ -359,5 +359,17 @@ namespace Suite.Tests
             listener.Stop();
             Assert.Contains(commands, c => c.StartsWith("SOLROTIA_DATAPS;"));
         }
+    
+        [Fact]
+        public void CustomerRequestCarriesTheFieldsWhereTheServiceReadsThem()
+        {
+            ucCustomerPrimary customer = new ucCustomerPrimary();
+            customer.CustomerPrimaryCurrent = new CustomerPrimary { CustomerCode = 1234, ProductNumber = 2, EMail = "a@b.it", HeadQuarter = "Roma",
+                SecretCode = "s3", CustomerType = CustomerRequestType.Group, CompanyName = "Ditta; Srl" };
+            // The service splits "SOLROTIA_RCA;" + message on ';' (010 RequestFromConsole.getRequestCode).
+            string[] fields = ("SOLROTIA_RCA;" + customer.GetMessageRequest(false)).Split(';');
+            Assert.Equal(new[] { "1234", "2", "a@b.it", "Roma", "s3", "Group" }, new[] { fields[1], fields[2], fields[11], fields[13], fields[14], fields[15] });
+            Assert.Equal(20, fields.Length);
+        }
     }
 }
