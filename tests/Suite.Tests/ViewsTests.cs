@@ -18,6 +18,7 @@ namespace Suite.Tests
     /// <summary>
     /// The console's views (007) and presenter (006), created and shown under Xvfb.
     /// </summary>
+    [Collection("Console config")]
     public class ViewsTests
     {
         static readonly Guid G1 = Guid.NewGuid(), G2 = Guid.NewGuid(), G3 = Guid.NewGuid();
@@ -307,6 +308,68 @@ namespace Suite.Tests
                 // Without a service the synch fails, and a failed synch marks the connection broken.
                 Assert.True(console.IsConnectToServiceBroken);
             }
+        }
+    
+        [Fact]
+        public void ConsoleAsksTheProtectionServerDataForTheOnlineRequest()
+        {
+            List<string> commands = new List<string>();
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            // A service stand-in on loopback: it records each command and answers STOP.
+            System.Threading.Thread service = new System.Threading.Thread(() =>
+            {
+                using (TcpClient client = listener.AcceptTcpClient())
+                {
+                    NetworkStream stream = client.GetStream();
+                    stream.ReadTimeout = 10000;
+                    byte[] piece = new byte[8192];
+                    try
+                    {
+                        for (int count; (count = stream.Read(piece, 0, piece.Length)) > 0; )
+                        {
+                            byte[] body = new byte[count - 4];
+                            Array.Copy(piece, 2, body, 0, body.Length);
+                            lock (commands)
+                                commands.Add(Encoding.UTF8.GetString(new Serialization().Decrypt(body, new Constants().BrandName)));
+                            byte[] answer = new byte[] { 0xFF, 0xFE }.Concat(Encoding.ASCII.GetBytes("STOP|")).Concat(new byte[] { 0xFF, 0xFE }).ToArray();
+                            stream.Write(answer, 0, answer.Length);
+                        }
+                    }
+                    catch (IOException) { }
+                }
+            });
+            service.Start();
+            using (TelnoTia.Presenter.Console console = new TelnoTia.Presenter.Console())
+            {
+                console.SOLROTIAToolStripItemClicked += (s, e) => { };
+                console.SOLROTIAMessageChanged += (s, e) => { };
+                console.SOLROTIAMessageChangedFP += (s, e) => { };
+                object methods = typeof(TelnoTia.Presenter.Console).GetField("modelConsoleMethods", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(console);
+                ModelTCP tcp = (ModelTCP)methods.GetType().GetField("modelTCP", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(methods);
+                string msgErr = null;
+                Assert.True(tcp.Open(new IPDPS { HostNameOrAddress = "127.0.0.1", HostPort = ((IPEndPoint)listener.LocalEndpoint).Port }, false, ref msgErr), msgErr);
+                ucCustomerPrimary customer = new ucCustomerPrimary();
+                console.RegisterView(customer);
+                using (Show(customer))
+                    Click(customer, "cmdCertOnlineRequest");
+                tcp.Close();
+            }
+            service.Join(10000);
+            listener.Stop();
+            Assert.Contains(commands, c => c.StartsWith("SOLROTIA_DATAPS;"));
+        }
+    
+        [Fact]
+        public void CustomerRequestCarriesTheFieldsWhereTheServiceReadsThem()
+        {
+            ucCustomerPrimary customer = new ucCustomerPrimary();
+            customer.CustomerPrimaryCurrent = new CustomerPrimary { CustomerCode = 1234, ProductNumber = 2, EMail = "a@b.it", HeadQuarter = "Roma",
+                SecretCode = "s3", CustomerType = CustomerRequestType.Group, CompanyName = "Ditta; Srl" };
+            // The service splits "SOLROTIA_RCA;" + message on ';' (010 RequestFromConsole.getRequestCode).
+            string[] fields = ("SOLROTIA_RCA;" + customer.GetMessageRequest(false)).Split(';');
+            Assert.Equal(new[] { "1234", "2", "a@b.it", "Roma", "s3", "Group" }, new[] { fields[1], fields[2], fields[11], fields[13], fields[14], fields[15] });
+            Assert.Equal(20, fields.Length);
         }
     }
 }
