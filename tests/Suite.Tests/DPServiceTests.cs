@@ -321,5 +321,76 @@ namespace Suite.Tests
                 }
             }
         }
+    
+        private static string ServiceLog()
+        {
+            string log = Path.Combine(new Utils("Service").DirLogFullName.ToString(), "PService_" + DateTime.Now.ToString("yyyy-MM-dd") + ".LOG");
+            return File.Exists(log) ? File.ReadAllText(log) : string.Empty;
+        }
+
+        [Fact]
+        public void ScheduledJobs_PhoneHomeStopsWithNoLicensee_AndTheTimeComesFromTheTimeServer()
+        {
+            using (ActivationStandIn standIn = new ActivationStandIn())
+            {
+                Constants.Settings["TimeServers"] = standIn.Url.Replace("RequestCode.asmx", string.Empty);
+                Constants.Settings["TsBackgroundWorkerStart"] = "00:00:01";
+                File.Delete(new Utils("Service").VersionPHFullName.ToString());
+                int logStart = ServiceLog().Length;
+                try
+                {
+                    using (DPServiceHost service = new DPServiceHost())
+                    {
+                        for (int i = 0; i < 100 && !ServiceLog().Substring(logStart).Contains("id set: "); i++) { Thread.Sleep(100); }
+                        string log = ServiceLog().Substring(logStart);
+                        Assert.Contains("Nuova versione del servizio - Allineamento dati...", log);
+                        Assert.Contains("CustomerCode: 0", log);
+                        Assert.Contains("id set: ", log);
+                        Assert.DoesNotContain("NTP Timer Exception", log);
+                    }
+                }
+                finally
+                {
+                    Constants.Settings["TsBackgroundWorkerStart"] = "01:00:00";
+                    Constants.Settings["TimeServers"] = "http://127.0.0.1:9/";
+                }
+            }
+        }
+    
+        [Fact]
+        public void ServiceHost_UnderMonoService_StartsTheEngineAfterTheDelay_AndStopsIt()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "DPService" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            foreach (string file in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory).Where(f => Path.GetFileName(f).StartsWith("DPService") || Path.GetFileName(f).StartsWith("SOLROTIA.") || Path.GetFileName(f).StartsWith("Melreno.") || Path.GetFileName(f) == "Version.txt"))
+            {
+                File.Copy(file, Path.Combine(dir, Path.GetFileName(file)), true);
+            }
+            int port = new CheckIP().FindFreeEphemeralPort();
+            string settings = string.Join("", new Dictionary<string, string> {
+                { "DataRoot", Path.Combine(dir, "data") }, { "ServicePortTCPDefault", port.ToString() }, { "ServicePortUDPDefault", new CheckIP().FindFreeEphemeralPort().ToString() },
+                { "UrlWS", "http://127.0.0.1:9/RequestCode.asmx" }, { "TimeServers", "http://127.0.0.1:9/" }, { "MulticastGroup", "127.0.0.1" }, { "LocalIP", "127.0.0.1" }, { "TsCheckStartedServiceDelay", "00:00:01" } }
+                .Select(setting => string.Format("<add key=\"{0}\" value=\"{1}\" />", setting.Key, setting.Value)));
+            File.WriteAllText(Path.Combine(dir, "DPService.exe.config"), "<?xml version=\"1.0\"?><configuration><appSettings>" + settings + "</appSettings></configuration>");
+            string lockFile = Path.Combine(dir, "DPService.lock");
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("mono-service", "-l:" + lockFile + " -d:" + dir + " DPService.exe") { UseShellExecute = false }).WaitForExit(10000);
+            Func<string> log = () => string.Join("", Directory.GetFiles(dir, "PService_*.LOG", SearchOption.AllDirectories).Select(File.ReadAllText));
+            try
+            {
+                List<string> answer = new List<string>();
+                for (int i = 0; i < 60 && !log().Contains("Start AsyncWorker."); i++) { Thread.Sleep(500); }
+                Assert.Equal(new List<string> { "PASS;1;2;3;0" }, DPServiceHost.Send(new TcpClient("127.0.0.1", port), Client("ISNEW")));
+            }
+            finally
+            {
+                string pid = File.ReadAllText(lockFile).Trim();
+                System.Diagnostics.Process.Start("kill", "-TERM " + pid).WaitForExit();
+                for (int i = 0; i < 40 && Directory.Exists("/proc/" + pid); i++) { Thread.Sleep(500); }
+                Assert.False(Directory.Exists("/proc/" + pid));
+            }
+            Assert.Contains("Servizio operativo", log());
+            Assert.Contains("Stop del Servizio terminato.", log());
+            Directory.Delete(dir, true);
+        }
     }
 }
