@@ -140,10 +140,19 @@ namespace Suite.Tests
         }
 
         [Fact]
-        public void GetModelProxy_SendsTheServiceProxy()
+        public void Proxy_IsSavedAndSentBackToTheConsole()
         {
-            List<string> answer = host.Send("DPSC_GETMODELPROXY", 2);
-            Assert.IsType<SOLROTIA.Model.Proxy>(new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Deserialize(new MemoryStream(Bytes(answer[0]))));
+            try
+            {
+                Assert.Equal("Impostazioni proxy salvate.|PASS|", host.Send("SOLROTIA_SETPROXY;Manual;127.0.0.1;3128;dominio;utente;segreto", 2)[1]);
+                List<string> answer = host.Send("DPSC_GETMODELPROXY", 2);
+                SOLROTIA.Model.Proxy proxy = (SOLROTIA.Model.Proxy)new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Deserialize(new MemoryStream(Bytes(answer[0])));
+                Assert.Equal(new object[] { ProxySetType.Manual, "127.0.0.1", 3128, "utente", "segreto" }, new object[] { proxy.ProxySet, proxy.ProxyAddress, proxy.ProxyPort, proxy.ProxyUser, proxy.ProxyPassword });
+            }
+            finally
+            {
+                host.Send("SOLROTIA_SETPROXY;None;;0;;;", 2);
+            }
         }
 
         [Fact]
@@ -314,6 +323,13 @@ namespace Suite.Tests
                     Assert.Equal("PASS;1;2;3;0", service.Send(Client("ISNEW")).Single());
                     Assert.Equal("Certificato importato|PASS|", service.Send("SOLROTIA_CERT_I;", 2, binary: new SOLROTIA.Model.Methods().SerializeResponse(certificate))[1]);
                     Assert.Equal("STOP;1;2;3;0;Servizio sospeso.", service.Send(Client("GR05")).Single());
+                    using (ActivationStandIn standIn = new ActivationStandIn())
+                    {
+                        // The sub-licence request of the licensee now loaded goes to the web service, which refuses it.
+                        Constants.Settings["UrlWS"] = standIn.Url;
+                        Assert.Equal("Errore : Set2 - " + ActivationService.Program.Refusal + " (Codice errore : 2)|STOP|",
+                            service.Send("SOLROTIA_RSL;", 2, binary: new SOLROTIA.Model.Methods().SerializeResponse(certificate))[1]);
+                    }
                 }
                 finally
                 {
