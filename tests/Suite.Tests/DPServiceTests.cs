@@ -32,6 +32,7 @@ namespace Suite.Tests
         }
     }
 
+    // Runs apart from the other tests that set Constants.Settings["UrlWS"].
     [Collection("UrlWS")]
     public class DPServiceTests : IClassFixture<DPServiceFixture>
     {
@@ -243,9 +244,11 @@ namespace Suite.Tests
         {
             using (ActivationStandIn standIn = new ActivationStandIn())
             {
+                string urlWS = Constants.Settings["UrlWS"];
                 Constants.Settings["UrlWS"] = standIn.Url;
                 Assert.Equal("Errore : Get2 - " + ActivationService.Program.Refusal + " (Codice errore : 2)|STOP|",
                     host.Send("SOLROTIA_RCA;" + string.Join(";", Enumerable.Range(1, 19)), 2)[1]);
+                Constants.Settings["UrlWS"] = urlWS;
                 // The licence re-sync runs only with no client connection open (the expired ones are closed first)
                 // and a licensee to re-sync: with none it stops before the web service.
                 host.Send("SOLROTIA_KA;0;0;0;", 2);
@@ -326,9 +329,11 @@ namespace Suite.Tests
                     using (ActivationStandIn standIn = new ActivationStandIn())
                     {
                         // The sub-licence request of the licensee now loaded goes to the web service, which refuses it.
+                        string urlWS = Constants.Settings["UrlWS"];
                         Constants.Settings["UrlWS"] = standIn.Url;
                         Assert.Equal("Errore : Set2 - " + ActivationService.Program.Refusal + " (Codice errore : 2)|STOP|",
                             service.Send("SOLROTIA_RSL;", 2, binary: new SOLROTIA.Model.Methods().SerializeResponse(certificate))[1]);
+                        Constants.Settings["UrlWS"] = urlWS;
                     }
                 }
                 finally
