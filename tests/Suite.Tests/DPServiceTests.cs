@@ -215,6 +215,7 @@ namespace Suite.Tests
         [Fact]
         public void ProtectionServerData_WithNoFile_AnswersStop()
         {
+            File.Delete(new Utils("Service").ProtectionServerFullName.ToString());
             Assert.Equal("STOP|", host.Send("SOLROTIA_DATAPS", 2)[1]);
         }
 
