@@ -117,7 +117,10 @@ namespace Suite.Tests
         {
             Assert.Equal("INFO;1;2;3;0;1.0.0.0", host.Send(Client("OPENCONN_VERSION")).Single());
             Assert.Matches(@"^INFO;1;2;3;0;\d+$", host.Send(Client("OPENCONN")).Single());
-            Assert.Equal("INFO;1;2;3;0;", host.Send(Client("GETINFO" + Guid.Empty)).Single());
+            foreach (string command in new[] { "GETINFO" + Guid.Empty, "GETSL" + Guid.Empty, "GETP", "GETHBAV" })
+            {
+                Assert.Equal(command + ": INFO;1;2;3;0;", command + ": " + host.Send(Client(command)).Single());
+            }
         }
 
         [Fact]
@@ -238,6 +241,9 @@ namespace Suite.Tests
             CustomerRequest request = (CustomerRequest)new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Deserialize(new MemoryStream(Bytes(answer[0])));
             Assert.StartsWith(new Melreno.PS.FingerprintManager().GetFingerprint("1") + "|", request.FingerPrint);
             Assert.EndsWith("|PASS|", answer[1]);
+            List<string> legacy = host.Send("SOLROTIA_CERT_PS;1234;5678", 2);
+            Assert.Equal(1234, ((CustomerRequest)new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Deserialize(new MemoryStream(Bytes(legacy[0])))).CustomerCode);
+            Assert.Equal("Certificato Esportato|PASS|", legacy[1]);
         }
 
         [Fact]
