@@ -1868,8 +1868,9 @@ namespace TelnoTia.Presenter
                 p.WaitForExit();
                 // Exit code 0 or more counts as success with an empty message. A negative code
                 // takes the text of Attiva.response from the work directory when that file exists,
-                // otherwise a generic message with the code.
-                resultMessage.Status = p.ExitCode;
+                // otherwise a generic message with the code. On Unix the exit status is the low
+                // byte of Attiva's exit code, so -1 arrives as 255 and is read back as a signed byte.
+                resultMessage.Status = Environment.OSVersion.Platform == PlatformID.Unix ? (sbyte)p.ExitCode : p.ExitCode;
                 if (resultMessage.Status >= 0)
                     resultMessage.message.Add(string.Empty);
                 else
@@ -1908,7 +1909,7 @@ namespace TelnoTia.Presenter
                 sb.AppendFormat(@"""/INPUTFILE:{0}"" ""/OUTPUTDIR:{1}"" ""/CC:{2}"" ""/HWID:{3}"" /SILENT", attachFileFullName, new FileInfo(attachFileFullName).DirectoryName, EscapeArgument(this.ProtectionServerCustomerCode), EscapeArgument(this.ProtectionServerHWid));
                 p = Process.Start(new ProcessStartInfo() { FileName = Path.Combine(Application.StartupPath, nameAttiva), Arguments = sb.ToString(), WindowStyle = ProcessWindowStyle.Hidden });
                 p.WaitForExit();
-                resultMessage.Status = p.ExitCode;
+                resultMessage.Status = Environment.OSVersion.Platform == PlatformID.Unix ? (sbyte)p.ExitCode : p.ExitCode;
                 if (resultMessage.Status >= 0)
                     resultMessage.message.Add(string.Empty);
                 else
