@@ -92,10 +92,31 @@ namespace SOLROTIA.Common
             foreach (string name in processNames)
             {
                 Process[] processes = Process.GetProcessesByName(name);
-                if (processes.Length > 0)
+                if (processes.Length > 0 || IsMonoProcessOpen(name))
                 {
                     return true;
                 }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Under Mono on Linux a program's process is named "mono": its command line names the .exe.
+        /// </summary>
+        private bool IsMonoProcessOpen(string name)
+        {
+            if (Environment.OSVersion.Platform != PlatformID.Unix || !System.IO.Directory.Exists("/proc"))
+                return false;
+            foreach (string dir in System.IO.Directory.GetDirectories("/proc"))
+            {
+                try
+                {
+                    string[] args = System.IO.File.ReadAllText(System.IO.Path.Combine(dir, "cmdline")).Split('\0');
+                    if (args.Length > 1 && System.IO.Path.GetFileName(args[0]).StartsWith("mono")
+                        && Array.Exists(args, a => string.Equals(System.IO.Path.GetFileName(a), name + ".exe", StringComparison.OrdinalIgnoreCase)))
+                        return true;
+                }
+                catch (Exception) { }
             }
             return false;
         }

@@ -141,24 +141,6 @@ namespace SOLROTIA.Common
         }
 
         /// <summary>
-        /// Time of the last log write (DateTime.MinValue when there is no log): a date the clock
-        /// has already reached, for the internal anti-rollback date.
-        /// </summary>
-        public DateTime DebugWrite()
-        {
-            DateTime last = DateTime.MinValue;
-            foreach (string file in Directory.GetFiles(DirLogFullName.ToString(), prefixLog + "_*.LOG"))
-            {
-                DateTime dt = File.GetLastWriteTime(file);
-                if (dt > last)
-                {
-                    last = dt;
-                }
-            }
-            return last;
-        }
-
-        /// <summary>
         /// Deletes the daily logs older than 30 days.
         /// </summary>
         public void DeleteLog()

@@ -9,6 +9,7 @@ namespace Suite.Tests
     /// Runs Attiva.exe as the console does (its own process, under the test's X display), with a
     /// private HOME and an Attiva.exe.config whose UrlWS points at the stand-in.
     /// </summary>
+    [Collection("Attiva process")]
     public class AttivaTests : IDisposable
     {
         private static readonly string AttivaDir = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../001_TalveNix/bin/Debug"));

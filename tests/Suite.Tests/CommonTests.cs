@@ -54,7 +54,6 @@ namespace Suite.Tests
                 service.DebugWrite(message, withLogging: true, withTracing: false);
                 string log = Path.Combine(service.DirLogFullName.ToString(), "PService_" + DateTime.Now.ToString("yyyy-MM-dd") + ".LOG");
                 Assert.Contains(message, File.ReadAllText(log));
-                Assert.True(service.DebugWrite() > DateTime.Now.AddMinutes(-1));
             }
         }
 

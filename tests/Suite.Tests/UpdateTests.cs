@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
@@ -17,6 +18,7 @@ namespace Suite.Tests
     /// with the setup stand-in) and the offline self-updates of the service (002 Updater) and the console
     /// (004 Updater), run with the wyUpdate stand-in. Both stand-ins are built into the test output.
     /// </summary>
+    [Collection("Attiva process")]
     public class UpdateTests : IDisposable
     {
         private readonly List<string> dirs = new List<string>();
@@ -77,6 +79,27 @@ namespace Suite.Tests
             WaitFor(() => File.Exists(setupLog) && File.ReadAllText(response).Contains("ErrorMessage="));
             Assert.Contains("Setup of version 9999.0 completed.", File.ReadAllText(setupLog));
             Assert.Equal(new[] { "[ResponseResult]", "ResultCode=0", "ErrorMessage=" }, File.ReadAllLines(response));
+        }
+
+        [Fact]
+        public void SoftwareUpdate_IsRefusedWhileAttivaRuns()
+        {
+            string dir = SetupFolder("9999.0");
+            string attiva = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../001_TalveNix/bin/Debug/Attiva.exe"));
+            ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + attiva + "\" \"/INPUTFILE:" + Path.Combine(dir, "missing.PSCert") + "\"") { UseShellExecute = false };
+            info.EnvironmentVariables["HOME"] = dir;
+            using (Process process = Process.Start(info))
+            {
+                try
+                {
+                    Assert.Equal(-3, new Methods(new DPService.Model.Main()).SoftwareUpdate(new StringBuilder(dir), null));
+                    Assert.False(process.HasExited);
+                }
+                finally
+                {
+                    process.Kill();
+                }
+            }
         }
 
         [Fact]
