@@ -18,6 +18,7 @@ namespace Suite.Tests
     /// <summary>
     /// The console's views (007) and presenter (006), created and shown under Xvfb.
     /// </summary>
+    [Collection("Console config")]
     public class ViewsTests
     {
         static readonly Guid G1 = Guid.NewGuid(), G2 = Guid.NewGuid(), G3 = Guid.NewGuid();
@@ -357,6 +358,18 @@ namespace Suite.Tests
             service.Join(10000);
             listener.Stop();
             Assert.Contains(commands, c => c.StartsWith("SOLROTIA_DATAPS;"));
+        }
+    
+        [Fact]
+        public void CustomerRequestCarriesTheFieldsWhereTheServiceReadsThem()
+        {
+            ucCustomerPrimary customer = new ucCustomerPrimary();
+            customer.CustomerPrimaryCurrent = new CustomerPrimary { CustomerCode = 1234, ProductNumber = 2, EMail = "a@b.it", HeadQuarter = "Roma",
+                SecretCode = "s3", CustomerType = CustomerRequestType.Group, CompanyName = "Ditta; Srl" };
+            // The service splits "SOLROTIA_RCA;" + message on ';' (010 RequestFromConsole.getRequestCode).
+            string[] fields = ("SOLROTIA_RCA;" + customer.GetMessageRequest(false)).Split(';');
+            Assert.Equal(new[] { "1234", "2", "a@b.it", "Roma", "s3", "Group" }, new[] { fields[1], fields[2], fields[11], fields[13], fields[14], fields[15] });
+            Assert.Equal(20, fields.Length);
         }
     }
 }
