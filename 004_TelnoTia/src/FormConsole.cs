@@ -74,7 +74,8 @@ namespace TelnoTia
         {
             if (response == null)
                 return;
-            MessageBox.Show(this, String.Join(Environment.NewLine, response.message.ToArray()), caption, MessageBoxButtons.OK,
+            string text = String.Join(Environment.NewLine, response.message.ToArray()).Trim();
+            MessageBox.Show(this, text.Length > 0 ? text : "Esito: " + response.Status, caption, MessageBoxButtons.OK,
                 response.Status < 0 ? MessageBoxIcon.Error : MessageBoxIcon.Information);
         }
 
