@@ -14,6 +14,7 @@ namespace Suite.Tests
     /// The service is started by the fixture, outside the test: xunit waits for the operations a test
     /// starts, and the service's background worker runs for as long as the service.
     /// </summary>
+    [Collection("Console config")]
     public class FormConsoleTests : IClassFixture<DPServiceFixture>
     {
         private readonly DPServiceHost host;
