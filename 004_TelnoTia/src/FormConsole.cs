@@ -173,6 +173,7 @@ namespace TelnoTia
         private void ProxyDialog(SOLROTIA_ToolStripItemClicked_EventArgs e)
         {
             ProxySetup[] proxies = this.console.getProxies();
+            proxies[0] = proxies[0] ?? new ProxySetup() { ProxyPassword = String.Empty };   // no local proxy file yet: no proxy (the password is encrypted when saved)
             ResponseMessage failed = e.Value as ResponseMessage;
             using (Form form = new Form())
             {
