@@ -1118,6 +1118,9 @@ namespace TelnoTia.Presenter
                 File.Copy(Path.Combine(Application.StartupPath, "DPService.Model.dll"), Path.Combine(new DirectoryInfo(e.Value.ToString()).FullName, "DPService.Model.dll"), true);
                 File.Copy(Path.Combine(Application.StartupPath, "ChilkatDotNet2.dll"), Path.Combine(new DirectoryInfo(e.Value.ToString()).FullName, "ChilkatDotNet2.dll"), true);
                 File.Copy(Path.Combine(Application.StartupPath, "SOLROTIA.Common.dll"), Path.Combine(new DirectoryInfo(e.Value.ToString()).FullName, "SOLROTIA.Common.dll"), true);
+                // Attiva's form resources are read through System.Resources.Extensions and the DLLs it needs.
+                foreach (string dll in new[] { "System.Resources.Extensions.dll", "System.Memory.dll", "System.Buffers.dll", "System.Numerics.Vectors.dll", "System.Runtime.CompilerServices.Unsafe.dll" })
+                    File.Copy(Path.Combine(Application.StartupPath, dll), Path.Combine(new DirectoryInfo(e.Value.ToString()).FullName, dll), true);
             }
             else
                 viewCustomerPrimary.MessageInfo(nameAttiva, "Tool non trovato in " + Application.StartupPath);
