@@ -38,6 +38,8 @@ namespace SOLROTIA.Plugin
         public string MulticastGroup { get { return Get("MulticastGroup", "224.168.100.2"); } }
         /// <summary>When given, the addresses CheckIP.GetIP reports instead of the interfaces' ones.</summary>
         public string[] LocalIP { get { return GetList("LocalIP", string.Empty); } }
+        /// <summary>When given, the folder Utils lays its folders under instead of the special folder.</summary>
+        public string DataRoot { get { return Get("DataRoot", null); } }
 
         public int ServicePortTCPDefault { get { return servicePortTCPDefault; } set { servicePortTCPDefault = value; } }
         public int ServicePortUDPDefault { get { return servicePortUDPDefault; } set { servicePortUDPDefault = value; } }

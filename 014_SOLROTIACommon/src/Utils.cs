@@ -23,8 +23,7 @@ namespace SOLROTIA.Common
         {
             Constants constants = new Constants();
             bool isService = String.Compare(applicationType, "Service", true) == 0;
-            string root = Constants.Settings["DataRoot"] ?? System.Configuration.ConfigurationManager.AppSettings["DataRoot"]
-                ?? Environment.GetFolderPath(isService ? Environment.SpecialFolder.CommonApplicationData : Environment.SpecialFolder.Personal);
+            string root = constants.DataRoot ?? Environment.GetFolderPath(isService ? Environment.SpecialFolder.CommonApplicationData : Environment.SpecialFolder.Personal);
             prefixLog = isService ? "PService" : "PSConsole";
 
             DirFullName = new StringBuilder(Path.Combine(root, constants.BrandName, constants.SuiteName, constants.ServiceNameShort, applicationType));
