@@ -1,5 +1,4 @@
 using System;
-using System.Text;
 using System.Windows.Forms;
 
 using SOLROTIA.Common;
@@ -37,10 +36,7 @@ namespace TelnoTia.View
         /// </summary>
         public void MessageResponseMessage(ResponseMessage responseMessage, bool closeOnSuccess)
         {
-            StringBuilder text = new StringBuilder();
-            foreach (string message in responseMessage.message)
-                text.AppendLine(message);
-            MessageBox.Show(this, text.ToString(), this.Text, MessageBoxButtons.OK, responseMessage.Status >= 0 ? MessageBoxIcon.Information : MessageBoxIcon.Error);
+            ViewTools.ShowResponse(this, responseMessage, this.Text);
             if (closeOnSuccess && responseMessage.Status >= 0)
                 this.Close();
         }

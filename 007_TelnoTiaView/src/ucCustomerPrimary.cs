@@ -182,10 +182,7 @@ namespace TelnoTia.View
         }
         public void MessageResponseMessage(ResponseMessage responseMessage, MessageBoxIcon icon)
         {
-            StringBuilder text = new StringBuilder();
-            foreach (string message in responseMessage.message)
-                text.AppendLine(message);
-            MessageBox.Show(this, text.ToString(), "", MessageBoxButtons.OK, icon);
+            ViewTools.ShowResponse(this, responseMessage, "", icon);
         }
 
         /// <summary>
@@ -234,17 +231,6 @@ namespace TelnoTia.View
             OnSOLROTIA_ToolStripItemClicked(new SOLROTIA_ToolStripItemClicked_EventArgs(e, this, value));
         }
 
-        private ToolStripButton NewButton(string name, string text, System.Drawing.Image image)
-        {
-            ToolStripButton button = new ToolStripButton();
-            button.Name = name;
-            button.Text = text;
-            button.ToolTipText = text;
-            button.Image = image;
-            button.DisplayStyle = ToolStripItemDisplayStyle.Image;
-            return button;
-        }
-
         private Label NewLabel(string text, int x, int y)
         {
             Label label = new Label();
@@ -277,16 +263,16 @@ namespace TelnoTia.View
 
         private void InitializeComponent()
         {
-            this.cmdAutoRequest = NewButton("cmdAutoRequest", "Richiesta di attivazione automatica", Properties.Resources.server_earth);
-            this.cmdAutoRequestConAss = NewButton("cmdAutoRequestConAss", "Richiesta di attivazione con contrassegno", Properties.Resources.certificate);
-            this.cmdAutoSynch = NewButton("cmdAutoSynch", "Sincronizzazione della licenza", Properties.Resources.refresh);
-            this.cmdCertOnlineRequest = NewButton("cmdCertOnlineRequest", "Richiesta dei dati al server della protezione", Properties.Resources.satellite_dish);
-            this.cmdProtectionServerRequest = NewButton("cmdProtectionServerRequest", "Attivazione dal server della protezione", Properties.Resources.shield1);
-            this.cmdCertManualExport = NewButton("cmdCertManualExport", "Esportazione del certificato di richiesta", Properties.Resources.export1);
-            this.cmdCertManualImport = NewButton("cmdCertManualImport", "Importazione del certificato", Properties.Resources.import1);
-            this.cmdCerteMailSend = NewButton("cmdCerteMailSend", "Invio della richiesta per eMail", Properties.Resources.mail);
-            this.cmdCerteMailImport = NewButton("cmdCerteMailImport", "Importazione del certificato da eMail", Properties.Resources.mail_server);
-            this.cmdAutoSetupProxy = NewButton("cmdAutoSetupProxy", "Impostazione del proxy", Properties.Resources.server_client);
+            this.cmdAutoRequest = ViewTools.NewButton("cmdAutoRequest", "Richiesta di attivazione automatica", Properties.Resources.server_earth);
+            this.cmdAutoRequestConAss = ViewTools.NewButton("cmdAutoRequestConAss", "Richiesta di attivazione con contrassegno", Properties.Resources.certificate);
+            this.cmdAutoSynch = ViewTools.NewButton("cmdAutoSynch", "Sincronizzazione della licenza", Properties.Resources.refresh);
+            this.cmdCertOnlineRequest = ViewTools.NewButton("cmdCertOnlineRequest", "Richiesta dei dati al server della protezione", Properties.Resources.satellite_dish);
+            this.cmdProtectionServerRequest = ViewTools.NewButton("cmdProtectionServerRequest", "Attivazione dal server della protezione", Properties.Resources.shield1);
+            this.cmdCertManualExport = ViewTools.NewButton("cmdCertManualExport", "Esportazione del certificato di richiesta", Properties.Resources.export1);
+            this.cmdCertManualImport = ViewTools.NewButton("cmdCertManualImport", "Importazione del certificato", Properties.Resources.import1);
+            this.cmdCerteMailSend = ViewTools.NewButton("cmdCerteMailSend", "Invio della richiesta per eMail", Properties.Resources.mail);
+            this.cmdCerteMailImport = ViewTools.NewButton("cmdCerteMailImport", "Importazione del certificato da eMail", Properties.Resources.mail_server);
+            this.cmdAutoSetupProxy = ViewTools.NewButton("cmdAutoSetupProxy", "Impostazione del proxy", Properties.Resources.server_client);
             this.cmdProtectionServerRequest.Enabled = false;
 
             this.toolStripMain = new ToolStrip();

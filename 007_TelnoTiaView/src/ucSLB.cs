@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Text;
 using System.Windows.Forms;
 
 using SOLROTIA.Common;
@@ -139,10 +138,7 @@ namespace TelnoTia.View
 
         public void MessageResponseMessage(ResponseMessage responseMessage)
         {
-            StringBuilder text = new StringBuilder();
-            foreach (string message in responseMessage.message)
-                text.AppendLine(message);
-            MessageBox.Show(this, text.ToString(), "", MessageBoxButtons.OK, responseMessage.Status >= 0 ? MessageBoxIcon.Information : MessageBoxIcon.Error);
+            ViewTools.ShowResponse(this, responseMessage, "");
         }
         public void MessageConnOpen(string caption)
         {
@@ -192,17 +188,6 @@ namespace TelnoTia.View
             changed = true;
         }
 
-        private ToolStripButton NewButton(string name, string text, System.Drawing.Image image)
-        {
-            ToolStripButton button = new ToolStripButton();
-            button.Name = name;
-            button.Text = text;
-            button.ToolTipText = text;
-            button.Image = image;
-            button.DisplayStyle = ToolStripItemDisplayStyle.Image;
-            return button;
-        }
-
         private TextBox NewBox(string label, int y)
         {
             Label l = new Label();
@@ -249,9 +234,9 @@ namespace TelnoTia.View
 
         private void InitializeComponent()
         {
-            this.cmdSynch = NewButton("cmdSynch", "Sincronizzazione delle sub-licenze", Properties.Resources.refresh);
-            this.cmdSendRequest = NewButton("cmdSendRequest", "Richiesta della sub-licenza", Properties.Resources.server_to_client);
-            this.cmdDeleteRequest = NewButton("cmdDeleteRequest", "Eliminazione della sub-licenza", Properties.Resources.delete2);
+            this.cmdSynch = ViewTools.NewButton("cmdSynch", "Sincronizzazione delle sub-licenze", Properties.Resources.refresh);
+            this.cmdSendRequest = ViewTools.NewButton("cmdSendRequest", "Richiesta della sub-licenza", Properties.Resources.server_to_client);
+            this.cmdDeleteRequest = ViewTools.NewButton("cmdDeleteRequest", "Eliminazione della sub-licenza", Properties.Resources.delete2);
             this.toolStripMain = new ToolStrip();
             this.toolStripMain.Name = "toolStripMain";
             this.toolStripMain.ImageScalingSize = new System.Drawing.Size(24, 24);
