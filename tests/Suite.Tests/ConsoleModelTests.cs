@@ -145,8 +145,8 @@ namespace Suite.Tests
             try
             {
                 Assert.Equal(1, console.SendKeepAlive(new TimeSpan(1, 30, 5)).Status);
-                // The service keeps the new timeout, but on Mono it cannot write the registry and answers STOP.
-                console.SetTimeoutStartService(TimeSpan.FromSeconds(95));
+                Assert.Equal(1, console.SetTimeoutStartService(TimeSpan.FromSeconds(95)).Status);
+                Assert.Equal(95000, Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Control").GetValue("ServicesPipeTimeout"));
                 Assert.Equal(0, console.GetModelConsole(false).Status);
                 Assert.Equal(new TimeSpan(1, 30, 5), main.MaxTime);
                 Assert.Equal(95, main.ServicesTimeout);

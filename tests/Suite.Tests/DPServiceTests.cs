@@ -115,7 +115,7 @@ namespace Suite.Tests
         [Fact]
         public void OpenConnQueries_AnswerCountVersionAndInfo()
         {
-            Assert.Equal("INFO;1;2;3;0;1.0.0.0", host.Send(Client("OPENCONN_VERSION")).Single());
+            Assert.Equal("INFO;1;2;3;0;2.7.0.0", host.Send(Client("OPENCONN_VERSION")).Single());
             Assert.Matches(@"^INFO;1;2;3;0;\d+$", host.Send(Client("OPENCONN")).Single());
             foreach (string command in new[] { "GETINFO" + Guid.Empty, "GETSL" + Guid.Empty, "GETP", "GETHBAV" })
             {
@@ -170,8 +170,9 @@ namespace Suite.Tests
         [Fact]
         public void ServicesTimeout_IsAnswered()
         {
-            // Mono's registry has no HKLM\SYSTEM, so the pipe timeout cannot be written: STOP.
-            Assert.Equal("STOP|", host.Send("SOLROTIA_TA;30;", 2)[1]);
+            Assert.Equal("PASS|", host.Send("SOLROTIA_TA;45;", 2)[1]);
+            Assert.Equal("45", File.ReadAllText(Path.Combine(new Utils("Service").DirConfigFullName.ToString(), "ServicesTimeout.config")));
+            Assert.Equal(45000, Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Control").GetValue("ServicesPipeTimeout"));
         }
 
         [Fact]
@@ -212,7 +213,7 @@ namespace Suite.Tests
         [Fact]
         public void Version_IsTheServiceVersion()
         {
-            Assert.StartsWith("1.0.0.0;", host.Send("SOLROTIA_VERSION", 2)[1]);
+            Assert.StartsWith("2.7.0.0;", host.Send("SOLROTIA_VERSION", 2)[1]);
         }
 
         [Fact]
@@ -289,7 +290,7 @@ namespace Suite.Tests
                     share.SetValue("SharePath", "/srv/share");
                     share.SetValue("SharePathFull", "/srv/share/SOLROTIA");
                 }
-                Assert.Equal("1.0.0.0;;/srv/share;/srv/share/SOLROTIA|PASS|", host.Send("SOLROTIA_VERSION", 2)[1]);
+                Assert.Equal("2.7.0.0;;/srv/share;/srv/share/SOLROTIA|PASS|", host.Send("SOLROTIA_VERSION", 2)[1]);
             }
             finally
             {
