@@ -5,7 +5,7 @@ namespace TelnoTia
         private System.Windows.Forms.MenuStrip menuStrip;
         private System.Windows.Forms.ToolStripMenuItem menuService, menuSearch, menuConnect, menuDisconnect, menuRefresh, menuDeleteCache,
             menuFirewall, menuUpdateService, menuUpdateConsole, menuExit;
-        private System.Windows.Forms.ToolStripMenuItem menuLicense, menuProtectionServer, menuVersion, menuRegistration, menuAutoUpdate, menuSynch, menuEndDate;
+        private System.Windows.Forms.ToolStripMenuItem menuLicense, menuProtectionServer, menuVersion, menuRegistration, menuSynch, menuEndDate;
         private System.Windows.Forms.TabControl tabControl;
         private System.Windows.Forms.StatusStrip statusStrip;
         private System.Windows.Forms.ToolStripStatusLabel statusConnection, statusMessage, statusFP;
@@ -30,7 +30,7 @@ namespace TelnoTia
         }
 
         /// <summary>
-        /// A tab holding its views side by side, the first one narrow.
+        /// A tab holding its views side by side, the first one 320 px wide, the second taking the rest.
         /// </summary>
         private void AddTab(string text, System.Windows.Forms.Control first, System.Windows.Forms.Control second)
         {
@@ -42,6 +42,9 @@ namespace TelnoTia
             {
                 System.Windows.Forms.SplitContainer split = new System.Windows.Forms.SplitContainer();
                 split.Dock = System.Windows.Forms.DockStyle.Fill;
+                // The distance is bounded by the size, so the container starts as large as the form.
+                split.Size = this.ClientSize;
+                split.FixedPanel = System.Windows.Forms.FixedPanel.Panel1;
                 split.SplitterDistance = 320;
                 second.Dock = System.Windows.Forms.DockStyle.Fill;
                 split.Panel1.Controls.Add(first);
@@ -53,6 +56,7 @@ namespace TelnoTia
 
         private void InitializeComponent()
         {
+            this.ClientSize = new System.Drawing.Size(1024, 700);
             this.ucInfo = new TelnoTia.View.ucInfo();
             this.ucSettings = new TelnoTia.View.ucSettings();
             this.ucCustomerPrimary = new TelnoTia.View.ucCustomerPrimary();
@@ -85,7 +89,6 @@ namespace TelnoTia
                 this.menuProtectionServer = Item("Verifica il &server della protezione"),
                 this.menuVersion = Item("&Versione del servizio"),
                 this.menuRegistration = Item("&Dati di registrazione del modulo"),
-                this.menuAutoUpdate = Item("Stato dell'&aggiornamento automatico"),
                 this.menuSynch = Item("S&incronizza la licenza"),
                 this.menuEndDate = Item("&Scadenze") });
             this.menuStrip = new System.Windows.Forms.MenuStrip();
@@ -122,7 +125,6 @@ namespace TelnoTia
             this.Controls.Add(this.statusStrip);
             this.Controls.Add(this.menuStrip);
             this.MainMenuStrip = this.menuStrip;
-            this.ClientSize = new System.Drawing.Size(1024, 700);
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = new SOLROTIA.Plugin.Constants().ServiceNameShort + " Console";
         }

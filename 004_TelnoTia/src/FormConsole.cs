@@ -101,6 +101,9 @@ namespace TelnoTia
             string[] version = this.console.CheckProtectionServiceVersion();
             Version serviceVersion;
             this.ucSettings.IsMinor270 = !Version.TryParse(version[0], out serviceVersion) || serviceVersion < new Version(2, 7, 0);
+            // The answer is version;ShareName;SharePath;SharePathFull: the console update starts from the service's share.
+            if (version.Length > 3 && !String.IsNullOrEmpty(version[3]))
+                this.console.SaveDAShare(version[1], version[2], version[3]);
             return version;
         }
 
@@ -296,15 +299,37 @@ namespace TelnoTia
             {
                 if (folder.ShowDialog(this) != DialogResult.OK)
                     return;
-                string msgErr = String.Empty;
                 Cursor.Current = Cursors.WaitCursor;
-                ResponseMessage response = this.console.ConnectToServiceForSoftwareUpdate(folder.SelectedPath, ref msgErr);
+                ResponseMessage response = this.UpdateService(folder.SelectedPath);
                 Cursor.Current = Cursors.Default;
-                if (!String.IsNullOrEmpty(msgErr))
-                    response.message.Add(msgErr);
                 this.ShowResponse("Aggiornamento del servizio", response);
                 this.ShowState();
             }
+        }
+
+        /// <summary>
+        /// The service answers a bare PASS/STOP and writes the outcome into the folder
+        /// (SOLROTIA.EXE.response: ResultCode=, ErrorMessage=), shown here with the answer.
+        /// </summary>
+        public ResponseMessage UpdateService(string folder)
+        {
+            string msgErr = String.Empty;
+            ResponseMessage response = this.console.ConnectToServiceForSoftwareUpdate(folder, ref msgErr);
+            if (!String.IsNullOrEmpty(msgErr))
+                response.message.Add(msgErr);
+            string responseFile = Path.Combine(folder, "SOLROTIA.EXE.response");
+            if (response.message.Count == 0 && File.Exists(responseFile))
+            {
+                response.message.Add(response.Status < 0 ? "STOP" : "PASS");
+                foreach (string line in File.ReadAllLines(responseFile))
+                    if (line.StartsWith("ErrorMessage=") && line.Length > "ErrorMessage=".Length)
+                        response.message.Add(line.Substring("ErrorMessage=".Length));
+                    else if (line.StartsWith("ResultCode=") && line != "ResultCode=0")
+                        response.Status = -1;
+                if (response.message.Count > 1)
+                    response.Status = -1;
+            }
+            return response;
         }
 
         /// <summary>
@@ -384,8 +409,6 @@ namespace TelnoTia
                 else
                     MessageBox.Show(this, this.console.GetRegistrationData(this.moduleSelected.progModule, this.moduleSelected.customerProductLicenseGUID) ?? "Nessun dato di registrazione.", "Dati di registrazione");
             }
-            else if (sender == this.menuAutoUpdate)
-                this.ShowResponse("Aggiornamento automatico del servizio", this.console.GetAutoUpdate());
             else if (sender == this.menuSynch)
             {
                 Cursor.Current = Cursors.WaitCursor;

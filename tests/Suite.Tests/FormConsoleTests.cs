@@ -24,28 +24,20 @@ namespace Suite.Tests
             host = fixture.Host;
         }
 
-        [Fact]
-        public void FormConsole_ConnectsToTheConfiguredServiceAndTakesTheConsoleLock()
+        /// <summary>Runs Program's FormConsole connected to the service, on its own thread with its own message
+        /// loop as Program runs it; <paramref name="shown"/> runs once the form is shown (it connects then).</summary>
+        private string ShowForm(Action<FormConsole> shown)
         {
             string serviceIP = "127.0.0.1:" + host.TcpPort;
             // The console reads SERVICEIP from its ini; the presenter starts from SERVICEIPAUTHENTICATED.
             File.WriteAllLines(new Utils("Console").ConfigFullName.ToString(), new[] { "SERVICEIP=" + serviceIP, "SERVICEIPAUTHENTICATED=" + serviceIP });
-
-            // The window runs its own message loop on its own thread, as Program runs it.
-            string state = null;
             Thread window = new Thread(() =>
             {
                 using (FormConsole form = new FormConsole())
                 {
-                    // The form connects when it is first shown.
                     form.Shown += delegate
                     {
-                        state = form.Controls.OfType<StatusStrip>().Single().Items["statusConnection"].Text;
-                        using (TcpClient other = host.Connect())
-                        {
-                            // The service now refuses a second console.
-                            state += "|" + string.Join("|", DPServiceHost.Send(other, "SOLROTIA_UPDCONSOLE", 2));
-                        }
+                        shown(form);
                         form.BeginInvoke(new MethodInvoker(form.Close));
                     };
                     Application.Run(form);
@@ -54,9 +46,43 @@ namespace Suite.Tests
             window.SetApartmentState(ApartmentState.STA);
             window.Start();
             Assert.True(window.Join(TimeSpan.FromSeconds(90)));
+            return serviceIP;
+        }
+
+        [Fact]
+        public void FormConsole_ConnectsToTheConfiguredServiceAndTakesTheConsoleLock()
+        {
+            string state = null;
+            string serviceIP = ShowForm(form =>
+            {
+                state = form.Controls.OfType<StatusStrip>().Single().Items["statusConnection"].Text;
+                using (TcpClient other = host.Connect())
+                {
+                    // The service now refuses a second console.
+                    state += "|" + string.Join("|", DPServiceHost.Send(other, "SOLROTIA_UPDCONSOLE", 2));
+                }
+            });
 
             Assert.StartsWith("Connesso a " + serviceIP + "|", state);
             Assert.Contains("LOCK", state);
+        }
+
+        [Fact]
+        public void FormConsole_UpdateServiceShowsTheServiceRefusalOfAnOlderSetupAsAnError()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "FormConsoleTests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Setup.exe"), Path.Combine(dir, "SOLROTIA.EXE"));
+            File.WriteAllText(Path.Combine(dir, "version.txt"), "0.0.0.1");
+            ResponseMessage response = null;
+
+            ShowForm(form => response = form.UpdateService(dir));
+            Directory.Delete(dir, true);
+
+            // The service answers PASS and leaves its refusal in SOLROTIA.EXE.response.
+            Assert.Equal(-1, response.Status);
+            Assert.Equal("PASS", response.message[0]);
+            Assert.StartsWith("La versione da installare (0.0.0.1) è minore o uguale di quella installata (", response.message[1]);
         }
     }
 }
