@@ -418,7 +418,7 @@ namespace DPService.Presenter
 							}
 							else
 							{
-								nrOperation = -4;
+								serverIDSended = -4;
 							}
 							switch(nrOperation)
 							{

@@ -92,13 +92,13 @@ namespace Suite.Tests
         }
 
         [Fact]
-        public void ModuleOpen_WithNoLicence_IsRefused_AndCloseOfAModuleNeverOpened_IsNotAnswered()
+        public void ModuleOpen_WithNoLicence_IsRefused_AndCloseOfAModuleNeverOpened_AnswersStop()
         {
             using (TcpClient client = host.Connect())
             {
                 int serverID = ServerID(DPServiceHost.Send(client, Client("CONN")).Single());
                 Assert.StartsWith("STOP;", DPServiceHost.Send(client, Client("E011", serverID)).Single());
-                Assert.Empty(DPServiceHost.Send(client, Client("U011", serverID), timeout: 1500));
+                Assert.StartsWith("STOP;", DPServiceHost.Send(client, Client("U011", serverID)).Single());
                 Assert.StartsWith("CLRS;", DPServiceHost.Send(client, Client("EXIT", serverID)).Single());
             }
         }
