@@ -123,9 +123,9 @@ namespace TalveNix
 
         private StringBuilder initializeDirConsole()
         {
-            // The console root is Documents, then brand, then suite, then short service name, then
-            // Console, in that order.
-            return new StringBuilder(Path.Combine(new StringBuilder(Path.Combine(new StringBuilder(Path.Combine(new StringBuilder(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), brandName)).ToString(), suiteName)).ToString(), serviceNameShort)).ToString(), dirConsoleName.ToString()));
+            // The console root is Documents (or the DataRoot setting), then brand, then suite, then
+            // short service name, then Console, in that order.
+            return new StringBuilder(Path.Combine(new StringBuilder(Path.Combine(new StringBuilder(Path.Combine(new StringBuilder(Path.Combine(System.Configuration.ConfigurationManager.AppSettings["DataRoot"] ?? Environment.GetFolderPath(Environment.SpecialFolder.Personal), brandName)).ToString(), suiteName)).ToString(), serviceNameShort)).ToString(), dirConsoleName.ToString()));
         }
 
         private StringBuilder initializeCustomerFullName()

@@ -1114,6 +1114,7 @@ namespace TelnoTia.Presenter
             if (File.Exists(Path.Combine(Application.StartupPath, nameAttiva)))
             {
                 File.Copy(Path.Combine(Application.StartupPath, nameAttiva), Path.Combine(new DirectoryInfo(e.Value.ToString()).FullName, nameAttiva), true);
+                File.Copy(Path.Combine(Application.StartupPath, nameAttiva + ".config"), Path.Combine(new DirectoryInfo(e.Value.ToString()).FullName, nameAttiva + ".config"), true);
                 File.Copy(Path.Combine(Application.StartupPath, "SOLROTIA.Core.ProxyWS.dll"), Path.Combine(new DirectoryInfo(e.Value.ToString()).FullName, "SOLROTIA.Core.ProxyWS.dll"), true);
                 File.Copy(Path.Combine(Application.StartupPath, "DPService.Model.dll"), Path.Combine(new DirectoryInfo(e.Value.ToString()).FullName, "DPService.Model.dll"), true);
                 File.Copy(Path.Combine(Application.StartupPath, "ChilkatDotNet2.dll"), Path.Combine(new DirectoryInfo(e.Value.ToString()).FullName, "ChilkatDotNet2.dll"), true);

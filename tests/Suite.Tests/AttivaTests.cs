@@ -1,6 +1,10 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using TelnoTia.View;
 using Xunit;
 
 namespace Suite.Tests
@@ -30,8 +34,15 @@ namespace Suite.Tests
             foreach (string file in Directory.GetFiles(AttivaDir, "*.dll"))
                 File.Copy(file, Path.Combine(app, Path.GetFileName(file)));
             File.Copy(Path.Combine(AttivaDir, "Attiva.exe"), Path.Combine(app, exeName));
-            File.WriteAllText(Path.Combine(app, exeName + ".config"), File.ReadAllText(Path.Combine(AttivaDir, "Attiva.exe.config")).Replace("http://127.0.0.1:8731/RequestCode.asmx", url));
-            ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(app, exeName) + "\" \"" + string.Join("\" \"", args) + "\"") { UseShellExecute = false };
+            File.Copy(Path.Combine(AttivaDir, "Attiva.exe.config"), Path.Combine(app, exeName + ".config"));
+            return Start(Path.Combine(app, exeName), url, args);
+        }
+
+        /// <summary>Runs an Attiva whose config lies beside it, pointed at the given URL.</summary>
+        private int Start(string exe, string url, params string[] args)
+        {
+            File.WriteAllText(exe + ".config", File.ReadAllText(exe + ".config").Replace("http://127.0.0.1:8731/RequestCode.asmx", url));
+            ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + exe + "\" \"" + string.Join("\" \"", args) + "\"") { UseShellExecute = false };
             info.EnvironmentVariables["HOME"] = Path.Combine(root, "home");
             info.EnvironmentVariables.Remove("http_proxy");
             info.EnvironmentVariables.Remove("HTTP_PROXY");
@@ -92,6 +103,43 @@ namespace Suite.Tests
                 File.WriteAllText(Path.Combine(WorkDir, "Config/Proxy.config"), "<ProxySetup><ProxySet>Manual</ProxySet><ProxyAddress>proxy non valido</ProxyAddress><ProxyPort>8080</ProxyPort><ProxyPassword>o9hqtsSitl+5k0Ln8TDpXQ==</ProxyPassword></ProxySetup>");
                 Assert.Equal(-1, Run("Attiva.exe", standIn.Url, "/INPUTFILE:" + request, "/OUTPUTDIR:" + root, "/SILENT"));
                 Assert.EndsWith("(Codice errore : 2)", File.ReadAllText(Path.Combine(WorkDir, "Work/Attiva.response")));
+            }
+        }
+
+        /// <summary>Mono's own call that sets the arguments Environment.GetCommandLineArgs returns.</summary>
+        [DllImport("__Internal")]
+        private static extern int mono_runtime_set_main_args(int argc, string[] argv);
+
+        [Fact]
+        public void ConsoleExport_LeavesAFolderFromWhichAttivaRuns()
+        {
+            CommonTestSettings.Apply();
+            string folder = Path.Combine(root, "export");
+            Directory.CreateDirectory(folder);
+            // The presenter copies from Application.StartupPath, the folder of args[0]: the console's, as TelnoTia.exe runs it.
+            string[] args = Environment.GetCommandLineArgs();
+            mono_runtime_set_main_args(1, new[] { Path.Combine(AttivaDir, "../../../004_TelnoTia/bin/Debug/TelnoTia.exe") });
+            try
+            {
+                using (TelnoTia.Presenter.Console console = new TelnoTia.Presenter.Console())
+                {
+                    ucCustomerPrimary customer = new ucCustomerPrimary();
+                    console.RegisterView(customer);
+                    // The view raises the command with the folder the user chose; the boxes are answered Yes.
+                    using (ViewsTests.Show(customer))
+                    using (ViewsTests.AnswerYes())
+                        typeof(ucCustomerPrimary).GetMethod("OnSOLROTIA_ToolStripItemClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(customer,
+                            new object[] { new SOLROTIA_ToolStripItemClicked_EventArgs(new ToolStripItemClickedEventArgs(ViewsTests.Item(customer, "cmdCertManualExport")), customer, folder) });
+                }
+            }
+            finally
+            {
+                mono_runtime_set_main_args(args.Length, args);
+            }
+            using (ActivationStandIn standIn = new ActivationStandIn())
+            {
+                Assert.Equal(-1, Start(Path.Combine(folder, "Attiva.exe"), standIn.Url, "/INPUTFILE:" + Request(), "/OUTPUTDIR:" + root, "/SILENT"));
+                Assert.Equal("Errore : Get2 - " + ActivationService.Program.Refusal + " (Codice errore : 2)", File.ReadAllText(Path.Combine(WorkDir, "Work/Attiva.response")));
             }
         }
 

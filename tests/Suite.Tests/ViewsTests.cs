@@ -33,7 +33,7 @@ namespace Suite.Tests
             return (T)c.Controls.Find(name, true)[0];
         }
 
-        static Form Show(Control c)
+        internal static Form Show(Control c)
         {
             Form f = c as Form;
             if (f == null)
@@ -47,7 +47,7 @@ namespace Suite.Tests
             return f;
         }
 
-        static ToolStripItem Item(Control c, string name)
+        internal static ToolStripItem Item(Control c, string name)
         {
             foreach (ToolStrip strip in AllControls(c).OfType<ToolStrip>())
                 foreach (ToolStripItem item in strip.Items)
@@ -68,7 +68,7 @@ namespace Suite.Tests
         /// <summary>
         /// Answers Yes to every message box shown while the returned timer runs.
         /// </summary>
-        static Timer AnswerYes()
+        internal static Timer AnswerYes()
         {
             Timer timer = new Timer();
             timer.Interval = 200;
