@@ -1153,7 +1153,7 @@ namespace TelnoTia.Presenter
                 {
                     // e.Value must hold the encrypted certificate bytes. A cast or decrypt error
                     // is shown as an import error instead of propagating.
-                    ResponseMessage resultMessage = this.modelConsoleMethods.UploadCertificate(new Serialization().Decrypt((byte[])e.Value, this.constants.BrandName));
+                    ResponseMessage resultMessage = this.modelConsoleMethods.UploadCertificate(this.decryptCert((byte[])e.Value));
                     viewCustomerPrimary.MessageResponseMessage(resultMessage);
                     if (resultMessage.Status >= 0)
                     {
@@ -1170,6 +1170,17 @@ namespace TelnoTia.Presenter
                 viewCustomerPrimary.RefreshDisplay();
                 Cursor.Current = Cursors.Default;
             }
+        }
+        /// <summary>
+        /// Serialization.Decrypt answers null for data it cannot decrypt; for a certificate that is a
+        /// decrypt error, thrown like the others, so no null is uploaded as a certificate.
+        /// </summary>
+        private byte[] decryptCert(byte[] cert)
+        {
+            byte[] certDecrypted = new Serialization().Decrypt(cert, this.constants.BrandName);
+            if (certDecrypted == null)
+                throw new Exception("Il file non e' un certificato valido.");
+            return certDecrypted;
         }
         private void richiestaSynch(SOLROTIA_ToolStripItemClicked_EventArgs e, ucCustomerPrimary viewCustomerPrimary)
         {
@@ -1249,7 +1260,7 @@ namespace TelnoTia.Presenter
                 {
                     // The response file is encrypted with the brand name as key. Decrypt failures
                     // are not caught here and reach the caller.
-                    resultMessage = this.modelConsoleMethods.UploadCertificate(new Serialization().Decrypt(File.ReadAllBytes(this.certResponseFullName), this.constants.BrandName));
+                    resultMessage = this.modelConsoleMethods.UploadCertificate(this.decryptCert(File.ReadAllBytes(this.certResponseFullName)));
                     if (resultMessage.Status >= 0)
                     {
                         this.modelConsoleMethods.GetModelConsole(false);
@@ -1297,7 +1308,7 @@ namespace TelnoTia.Presenter
             {
                 if (File.Exists(this.certResponseFullName))
                 {
-                    resultMessage = this.modelConsoleMethods.UploadCertificate(new Serialization().Decrypt(File.ReadAllBytes(this.certResponseFullName), this.constants.BrandName));
+                    resultMessage = this.modelConsoleMethods.UploadCertificate(this.decryptCert(File.ReadAllBytes(this.certResponseFullName)));
                     if (resultMessage.Status >= 0)
                     {
                         this.modelConsoleMethods.GetModelConsole(false);

@@ -66,9 +66,9 @@ namespace Suite.Tests
         }
 
         /// <summary>
-        /// Answers Yes to every message box shown while the returned timer runs.
+        /// Answers Yes to every message box shown while the returned timer runs (and adds its caption to captions).
         /// </summary>
-        static Timer AnswerYes()
+        static Timer AnswerYes(List<string> captions = null)
         {
             Timer timer = new Timer();
             timer.Interval = 200;
@@ -76,7 +76,11 @@ namespace Suite.Tests
             {
                 foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
                     if (f.GetType().Name == "MessageBoxForm")
+                    {
+                        if (captions != null)
+                            captions.Add(f.Text);
                         f.DialogResult = DialogResult.Yes;
+                    }
             };
             timer.Start();
             return timer;
@@ -310,6 +314,32 @@ namespace Suite.Tests
             }
         }
     
+        [Fact]
+        public void ImportOfAFileThatIsNoCertificate_ShowsTheImportError_AndTheConnectionStillAnswers()
+        {
+            using (DPServiceHost host = new DPServiceHost())
+            using (TelnoTia.Presenter.Console console = new TelnoTia.Presenter.Console())
+            {
+                console.SOLROTIAToolStripItemClicked += (s, e) => { };
+                console.SOLROTIAMessageChanged += (s, e) => { };
+                console.SOLROTIAMessageChangedFP += (s, e) => { };
+                console.ConnectToServiceSave("127.0.0.1", host.TcpPort);
+                string msgErr = null;
+                console.ConnectToService(ref msgErr);
+                ucCustomerPrimary customer = new ucCustomerPrimary();
+                console.RegisterView(customer);
+                List<string> captions = new List<string>();
+                // As the view raises the import once the file is chosen (its dialog is not driven here).
+                using (Show(customer))
+                using (AnswerYes(captions))
+                    typeof(ucCustomerPrimary).GetMethod("OnSOLROTIA_ToolStripItemClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(customer, new object[] {
+                        new SOLROTIA_ToolStripItemClicked_EventArgs(new ToolStripItemClickedEventArgs(Item(customer, "cmdCertManualImport")), customer, Encoding.ASCII.GetBytes("no certificate")) });
+                Assert.Contains("Importazione Certificato", captions);
+                Assert.Equal(0, console.GetModelConsole().Status);
+            }
+            File.Delete(new Utils("Console").ConfigFullName.ToString());
+        }
+
         [Fact]
         public void ConsoleAsksTheProtectionServerDataForTheOnlineRequest()
         {
