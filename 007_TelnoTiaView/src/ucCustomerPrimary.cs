@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Text;
@@ -19,6 +20,7 @@ namespace TelnoTia.View
     {
         private const string CertExt = ".PSCert";
         private CustomerPrimary customerPrimaryCurrent;
+        private List<CustomersInfo> customers;
         private bool isProtectionServerEnabled;
 
         private ToolStrip toolStripMain;
@@ -67,6 +69,20 @@ namespace TelnoTia.View
         }
 
         /// <summary>
+        /// The licensed customers of the model: the current customer is activated only when one of them.
+        /// </summary>
+        [Browsable(false)]
+        public List<CustomersInfo> Customers
+        {
+            get { return customers; }
+            set
+            {
+                customers = value;
+                RefreshDisplay();
+            }
+        }
+
+        /// <summary>
         /// The protection-server request is offered only when a protection server answered.
         /// </summary>
         [Browsable(false)]
@@ -81,13 +97,13 @@ namespace TelnoTia.View
         }
 
         /// <summary>
-        /// Shows the current customer in the request fields; while the service holds no customer the
-        /// fields stay as typed, for the first activation request.
+        /// Shows the current customer in the request fields; while the model holds no licence of that
+        /// customer the fields stay as typed, for the activation request.
         /// </summary>
         public void RefreshDisplay()
         {
             CustomerPrimary c = customerPrimaryCurrent;
-            if (c == null || c.CustomerCode == 0)
+            if (c == null || customers == null || !customers.Exists(sk => sk.CustomerCode == c.CustomerCode))
             {
                 labelState.Text = "Non attivato: inserire i dati del cliente e richiedere l'attivazione.";
                 return;

@@ -360,10 +360,50 @@ namespace Suite.Tests
             Assert.Contains(commands, c => c.StartsWith("SOLROTIA_DATAPS;"));
         }
     
+        static T Field<T>(ucCustomerPrimary customer, string name)
+        {
+            return (T)typeof(ucCustomerPrimary).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(customer);
+        }
+
+        /// <summary>
+        /// The Cliente tab with "Ditta Srl" typed, then the presenter's model push of the service's customer 1234
+        /// and of the model's licensed customers, in the order of Methods.GetModelConsole.
+        /// </summary>
+        static ucCustomerPrimary PushCustomer1234(int licensedCustomer)
+        {
+            using (TelnoTia.Presenter.Console console = new TelnoTia.Presenter.Console())
+            {
+                ucCustomerPrimary customer = new ucCustomerPrimary();
+                console.RegisterView(customer);
+                Field<TextBox>(customer, "textBoxCompanyName").Text = "Ditta Srl";
+                Main model = (Main)typeof(TelnoTia.Presenter.Console).GetField("modelConsole", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(console);
+                model.CustomerPrimaryCurrent = new CustomerPrimary { CustomerCode = 1234, CompanyName = "Servizio Srl" };
+                model.Customers = new List<CustomersInfo> { new CustomersInfo { CustomerCode = licensedCustomer } };
+                return customer;
+            }
+        }
+
+        [Fact]
+        public void CustomerTabKeepsWhatWasTypedWhileTheModelHoldsNoLicenceOfTheCustomer()
+        {
+            ucCustomerPrimary customer = PushCustomer1234(5);
+            Assert.StartsWith("Non attivato", Field<Label>(customer, "labelState").Text);
+            Assert.Equal("Ditta Srl", customer.GetMessageRequest(false).Split(';')[2]);
+        }
+
+        [Fact]
+        public void CustomerTabShowsTheServiceCustomerWhenTheModelHoldsItsLicence()
+        {
+            ucCustomerPrimary customer = PushCustomer1234(1234);
+            Assert.StartsWith("Attivato", Field<Label>(customer, "labelState").Text);
+            Assert.Equal("Servizio Srl", customer.GetMessageRequest(false).Split(';')[2]);
+        }
+
         [Fact]
         public void CustomerRequestCarriesTheFieldsWhereTheServiceReadsThem()
         {
             ucCustomerPrimary customer = new ucCustomerPrimary();
+            customer.Customers = new List<CustomersInfo> { new CustomersInfo { CustomerCode = 1234 } };
             customer.CustomerPrimaryCurrent = new CustomerPrimary { CustomerCode = 1234, ProductNumber = 2, EMail = "a@b.it", HeadQuarter = "Roma",
                 SecretCode = "s3", CustomerType = CustomerRequestType.Group, CompanyName = "Ditta; Srl" };
             // The service splits "SOLROTIA_RCA;" + message on ';' (010 RequestFromConsole.getRequestCode).
