@@ -1005,7 +1005,7 @@ namespace TelnoTia.Model
         /// </summary>
         private void SerializeProxyXML(ProxySetup modelProxyParam)
         {
-            EncDec encrypt = new EncDec();
+            DPService.Model.EncDec encrypt = new DPService.Model.EncDec();
             modelProxyParam.ProxyPassword = encrypt.Encrypt(modelProxyParam.ProxyPassword, "XXXXXXXXXXXXXXXX");
             SerializeObject(modelProxyParam);
         }
@@ -1015,7 +1015,7 @@ namespace TelnoTia.Model
         /// </summary>
         private ProxySetup DeserializeProxyXML()
         {
-            EncDec encrypt = new EncDec();
+            DPService.Model.EncDec encrypt = new DPService.Model.EncDec();
             ProxySetup proxySetupTmp = (ProxySetup)DeserializeObject(typeof(ProxySetup));
             if (proxySetupTmp != null)
             {

@@ -4,6 +4,8 @@ using System.IO;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
+using SOLROTIA.Common;
+using TelnoTia.Model;
 using TelnoTia.View;
 using Xunit;
 
@@ -136,10 +138,24 @@ namespace Suite.Tests
             {
                 mono_runtime_set_main_args(args.Length, args);
             }
-            using (ActivationStandIn standIn = new ActivationStandIn())
+            Assert.True(File.Exists(Path.Combine(folder, "leggimi.htm")));
+            // Impostazioni > Salva with a password: the console's proxy file, which Attiva reads from the console's folder.
+            Utils consoleUtils = new Utils("Console");
+            try
             {
-                Assert.Equal(-1, Start(Path.Combine(folder, "Attiva.exe"), standIn.Url, "/INPUTFILE:" + Request(), "/OUTPUTDIR:" + root, "/SILENT"));
-                Assert.Equal("Errore : Get2 - " + ActivationService.Program.Refusal + " (Codice errore : 2)", File.ReadAllText(Path.Combine(WorkDir, "Work/Attiva.response")));
+                using (Methods model = new Methods(new Main(), new Proxy()))
+                    Assert.Equal(0, model.SetModelProxyLocal(new ProxySetup { ProxySet = ProxySetType.NoProxy, ProxyPassword = "segreta" }).Status);
+                string config = Path.Combine(folder, "Attiva.exe.config");
+                File.WriteAllText(config, File.ReadAllText(config).Replace("<appSettings>", "<appSettings><add key=\"DataRoot\" value=\"" + CommonTestSettings.DataRoot + "\" />"));
+                using (ActivationStandIn standIn = new ActivationStandIn())
+                {
+                    Assert.Equal(-1, Start(Path.Combine(folder, "Attiva.exe"), standIn.Url, "/INPUTFILE:" + Request(), "/OUTPUTDIR:" + root, "/SILENT"));
+                    Assert.Equal("Errore : Get2 - " + ActivationService.Program.Refusal + " (Codice errore : 2)", File.ReadAllText(Path.Combine(consoleUtils.DirWorkFullName.ToString(), "Attiva.response")));
+                }
+            }
+            finally
+            {
+                File.Delete(consoleUtils.ProxyFullName.ToString());
             }
         }
 
