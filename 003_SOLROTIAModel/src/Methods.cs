@@ -30,6 +30,7 @@ namespace SOLROTIA.Model
             // Deserializzatore su array di byte, usando l'API .Net
             MemoryStream stream = new MemoryStream(data);
             IFormatter formatter = new BinaryFormatter();
+            formatter.Binder = new RequestBinder();
 
             return (Main)formatter.Deserialize(stream);
         }
@@ -47,6 +48,7 @@ namespace SOLROTIA.Model
         {
             MemoryStream stream = new MemoryStream(data);
             IFormatter formatter = new BinaryFormatter();
+            formatter.Binder = new RequestBinder();
 
             return (CustomerPrimary)formatter.Deserialize(stream);
         }
@@ -64,6 +66,7 @@ namespace SOLROTIA.Model
         {
             MemoryStream stream = new MemoryStream(data);
             IFormatter formatter = new BinaryFormatter();
+            formatter.Binder = new RequestBinder();
 
             return (CustomerRequest)formatter.Deserialize(stream);
         }
@@ -90,6 +93,7 @@ namespace SOLROTIA.Model
         {
             MemoryStream stream = new MemoryStream(data);
             IFormatter formatter = new BinaryFormatter();
+            formatter.Binder = new RequestBinder();
 
             return (List<CustomerS>)formatter.Deserialize(stream);
         }
@@ -98,6 +102,7 @@ namespace SOLROTIA.Model
         {
             MemoryStream stream = new MemoryStream(data);
             IFormatter formatter = new BinaryFormatter();
+            formatter.Binder = new RequestBinder();
 
             return (List<CustomerSH>)formatter.Deserialize(stream);
         }
@@ -117,6 +122,7 @@ namespace SOLROTIA.Model
             {
                 MemoryStream stream = new MemoryStream(data);
                 IFormatter formatter = new BinaryFormatter();
+                formatter.Binder = new RequestBinder();
 
                 return (bool)formatter.Deserialize(stream);
             }
@@ -148,6 +154,7 @@ namespace SOLROTIA.Model
             {
                 MemoryStream stream = new MemoryStream(data);
                 IFormatter formatter = new BinaryFormatter();
+                formatter.Binder = new RequestBinder();
 
                 return (Response)formatter.Deserialize(stream);
             }
@@ -161,6 +168,7 @@ namespace SOLROTIA.Model
             {
                 MemoryStream stream = new MemoryStream(data);
                 IFormatter formatter = new BinaryFormatter();
+                formatter.Binder = new RequestBinder();
 
                 return (ResponseC)formatter.Deserialize(stream);
             }
@@ -183,11 +191,43 @@ namespace SOLROTIA.Model
             {
                 MemoryStream stream = new MemoryStream(data);
                 IFormatter formatter = new BinaryFormatter();
+                formatter.Binder = new RequestBinder();
 
                 return (SocketRequest)formatter.Deserialize(stream);
             }
             else
                 return null;
+        }
+
+        private sealed class RequestBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName, true);
+                if (!IsAllowed(type))
+                    throw new SerializationException("Type not allowed: " + typeName);
+                return type;
+            }
+
+            private static bool IsAllowed(Type type)
+            {
+                if (type.IsArray)
+                    return IsAllowed(type.GetElementType());
+                if (type.IsGenericType)
+                {
+                    Type definition = type.GetGenericTypeDefinition();
+                    if (definition != typeof(List<>) && definition != typeof(Dictionary<,>) && definition != typeof(KeyValuePair<,>)
+                        && definition.FullName != "System.Collections.Generic.GenericEqualityComparer`1")
+                        return false;
+                    foreach (Type argument in type.GetGenericArguments())
+                        if (!IsAllowed(argument))
+                            return false;
+                    return true;
+                }
+                return type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal) || type == typeof(DateTime)
+                    || type == typeof(TimeSpan) || type == typeof(Guid)
+                    || type.Assembly == typeof(CustomerRequest).Assembly || type.Assembly == typeof(SOLROTIA.Common.IPDPS).Assembly;
+            }
         }
 
         public byte[] SerializeProxy(Proxy proxy)
@@ -203,6 +243,7 @@ namespace SOLROTIA.Model
         {
             MemoryStream stream = new MemoryStream(data);
             IFormatter formatter = new BinaryFormatter();
+            formatter.Binder = new RequestBinder();
 
             return (Proxy)formatter.Deserialize(stream);
         }
@@ -220,6 +261,7 @@ namespace SOLROTIA.Model
         {
             MemoryStream stream = new MemoryStream(data);
             IFormatter formatter = new BinaryFormatter();
+            formatter.Binder = new RequestBinder();
 
             return (List<Package>)formatter.Deserialize(stream);
         }
