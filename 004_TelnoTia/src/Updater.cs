@@ -91,7 +91,7 @@ namespace TelnoTia
             }
 
             //check if digistart functions run on dalsource
-            if (share.CompareTo(String.Format(@"\\{0}\{1}",
+            if (share != null && versionPSConsoleShare != null && share.CompareTo(String.Format(@"\\{0}\{1}",
                 System.Net.Dns.GetHostName(), versionPSConsoleShare[0])) == 0)
             {
                 share = versionPSConsoleShare[1];
