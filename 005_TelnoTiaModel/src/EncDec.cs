@@ -47,7 +47,7 @@ namespace TelnoTia.Model
         public void Encrypt(string fileIn, string fileOut, string Password)
         {
             FileStream fsIn = new FileStream(fileIn, FileMode.Open, FileAccess.Read);
-            FileStream fsOut = new FileStream(fileOut, FileMode.OpenOrCreate, FileAccess.Write);
+            FileStream fsOut = new FileStream(fileOut, FileMode.Create, FileAccess.Write);
             
             PasswordDeriveBytes pdb = new PasswordDeriveBytes(Password, new byte[] { 0x01, 0x02, 0x03, 0x04, 0x05, 0x06, 0x07, 0x08, 0x09, 0x0a, 0x0b, 0x0c, 0x0d });
             
@@ -114,7 +114,7 @@ namespace TelnoTia.Model
         public void Decrypt(string fileIn, string fileOut, string Password)
         {
             FileStream fsIn = new FileStream(fileIn, FileMode.Open, FileAccess.Read);
-            FileStream fsOut = new FileStream(fileOut, FileMode.OpenOrCreate, FileAccess.Write);
+            FileStream fsOut = new FileStream(fileOut, FileMode.Create, FileAccess.Write);
             
             PasswordDeriveBytes pdb = new PasswordDeriveBytes(Password, new byte[] { 0x01, 0x02, 0x03, 0x04, 0x05, 0x06, 0x07, 0x08, 0x09, 0x0a, 0x0b, 0x0c, 0x0d });
             
