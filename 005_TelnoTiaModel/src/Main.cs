@@ -505,7 +505,15 @@ namespace TelnoTia.Model
 				{
 					bool _isLocal = false;
 
-					IPAddress[] dpServiceIP_ = Dns.GetHostAddresses(dpServiceIP.HostNameOrAddress);
+					IPAddress[] dpServiceIP_;
+					try
+					{
+						dpServiceIP_ = Dns.GetHostAddresses(dpServiceIP.HostNameOrAddress);
+					}
+					catch(SocketException)
+					{
+						dpServiceIP_ = new IPAddress[0];
+					}
 					List<IPAddress> localIP_ = new CheckIP().GetIP();
 
 					foreach(IPAddress ip in dpServiceIP_)
