@@ -363,9 +363,12 @@ namespace TelnoTia.Model
                 // VAT, fiscal code and email come from the customer list. FindCustomerClass
                 // returns null when the code does not match exactly one customer.
                 CustomersInfo customersInfo = FindCustomerClass(domainInfo.CustomerCode);
-                values[3] = customersInfo.VAT;
-                values[4] = customersInfo.FiscalCode;
-                values[5] = customersInfo.EMail;
+                if (customersInfo != null)
+                {
+                    values[3] = customersInfo.VAT;
+                    values[4] = customersInfo.FiscalCode;
+                    values[5] = customersInfo.EMail;
+                }
 
                 values[6] = domainInfo.CustomerCode.ToString() + " - " + domainInfo.CustomerDescription;
                 dtCustomersSL.Rows.Add(values);
@@ -1024,22 +1027,17 @@ namespace TelnoTia.Model
             return proxySetupTmp;
         }
         /// <summary>
-        /// Writes the proxy file as indented UTF-8 XML. Any error is swallowed, so the caller is
-        /// told it succeeded even when nothing was written.
+        /// Writes the proxy file as indented UTF-8 XML. Any error is passed on to the caller.
         /// </summary>
         private void SerializeObject(object pObject)
         {
-            try
-            {
-                XmlSerializer xs = new XmlSerializer(pObject.GetType());
-                XmlTextWriter xmlTextWriter = new XmlTextWriter(utils.ProxyFullName.ToString(), System.Text.Encoding.UTF8);
-                xmlTextWriter.Formatting = Formatting.Indented;
-                xs.Serialize(xmlTextWriter, pObject);
-                xmlTextWriter.Close();
+            XmlSerializer xs = new XmlSerializer(pObject.GetType());
+            XmlTextWriter xmlTextWriter = new XmlTextWriter(utils.ProxyFullName.ToString(), System.Text.Encoding.UTF8);
+            xmlTextWriter.Formatting = Formatting.Indented;
+            xs.Serialize(xmlTextWriter, pObject);
+            xmlTextWriter.Close();
 
-                xmlTextWriter = null;
-            }
-            catch { }
+            xmlTextWriter = null;
         }
         private object DeserializeObject(Type typeObject)
         {
