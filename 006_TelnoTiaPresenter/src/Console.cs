@@ -1559,6 +1559,10 @@ namespace TelnoTia.Presenter
 
         public void Dispose()
         {
+            this.timer.Stop();
+            this.timer.Tick -= new EventHandler(timer_Tick);
+            this.timer.Dispose();
+
             this.modelConsole.SOLROTIAModelRaisePropertyChangedEvent -= new EventHandler<SOLROTIAModelPropertyChangedEventArgs>(this.modelConsole_SOLROTIAModelRaisePropertyChangedEvent);
             this.modelProxy.SOLROTIAModelRaisePropertyChangedEvent -= new EventHandler<SOLROTIAModelPropertyChangedEventArgs>(this.modelService_SOLROTIAModelRaisePropertyChangedEvent);
 
