@@ -610,8 +610,13 @@ namespace TelnoTia.View
             {
                 // Address and Port are updated before the event is raised, so handlers of the
                 // "Save" event read the values just chosen.
+                int portValue;
+                if (!int.TryParse(this.textBoxPort.Text, out portValue))
+                {
+                    return;
+                }
                 this.Address = this.textBoxAddress.Text;
-                this.Port = Convert.ToInt32(this.textBoxPort.Text);
+                this.Port = portValue;
                 OnSOLROTIAToolStripItemClicked(new SOLROTIA_ToolStripItemClicked_EventArgs(e, this,"Save"));
             }
         }
