@@ -92,7 +92,7 @@ namespace DPService.Model
                     strArgs = new StringBuilder();
                     strArgs.AppendFormat("/S /v\"/qn SILENTMODE=TRUE\" /f2\"{0}\\setup.log\"", dirJaldavanUncompFullName);
                 }
-                if (File.Exists(setupFullNameInno.ToString()))
+                else if (File.Exists(setupFullNameInno.ToString()))
                 {
                     strArgs = new StringBuilder("/VERYSILENT /SUPPRESSMSGBOXES");
                     strArgs.AppendFormat(" /LOG=\"{0}\\{1}.LOG\"", dirJaldavanUncompFullName, setupNameInno);
