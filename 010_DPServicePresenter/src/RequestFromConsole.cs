@@ -1411,9 +1411,7 @@ namespace DPService.Presenter
             if (responseByteC != null)
             {
 				//memorystream per responseByteC
-                MemoryStream memoryStreamC = new MemoryStream(responseByteC);
-                BinaryFormatter binaryFormatterC = new BinaryFormatter();
-                responseRestC = (ResponseC)binaryFormatterC.Deserialize(memoryStreamC);
+                responseRestC = new SOLROTIA.Model.Methods().DeserializeResponseStorage(responseByteC);
 
 				//legge responsecache
 				if (File.Exists(utility.DBStorageFullName.ToString()))
@@ -1458,9 +1456,7 @@ namespace DPService.Presenter
                 responseRestC = new ResponseC();
             }
 
-            MemoryStream memoryStream = new MemoryStream(responseByte);
-            BinaryFormatter binaryFormatter = new BinaryFormatter();
-            responseRest = (Response)binaryFormatter.Deserialize(memoryStream);
+            responseRest = new SOLROTIA.Model.Methods().DeserializeResponse(responseByte);
 
 			if (!UpdateShared(responseRest,responseRestC)){ retVal=true; }
                     
