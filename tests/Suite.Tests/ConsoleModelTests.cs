@@ -77,6 +77,11 @@ namespace Suite.Tests
             Assert.True(main.IsServiceLocal);
             Assert.Contains("IPDPService", changed);
             Assert.Contains("SERVICEIPAUTHENTICATED=127.0.0.1:" + host.TcpPort, File.ReadAllText(consoleIni).ToUpper());
+
+            changed.Clear();
+            main.DPServiceIP = new IPDPS { HostNameOrAddress = "no-such-host.invalid", HostPort = host.TcpPort };
+            Assert.False(main.IsServiceLocal);
+            Assert.Contains("IPDPService", changed);
         }
 
         [Fact]

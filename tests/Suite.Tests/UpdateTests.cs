@@ -65,6 +65,7 @@ namespace Suite.Tests
         public void SoftwareUpdate_IsRefusedWhileConnectionsAreOpenAndRunsTheNewerSetupOtherwise()
         {
             string dir = SetupFolder("9999.0");
+            File.Copy(Path.Combine(dir, "SOLROTIA.EXE"), Path.Combine(dir, "iSOLROTIA.EXE"));   // both setups: SOLROTIA.EXE runs, with its own switches
             string response = Path.Combine(dir, "SOLROTIA.EXE.response");
             DPService.Model.Main model = new DPService.Model.Main();
             model.RequestsQueueConn = new List<SocketRequest> { new SocketRequest() };

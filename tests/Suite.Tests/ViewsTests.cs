@@ -247,6 +247,15 @@ namespace Suite.Tests
                 broadcast.Stop();
                 Assert.Single(broadcast.SOLROTIAServers);
                 Assert.Equal(21100, broadcast.SOLROTIAServers[0].Port);
+
+                int saved = 0;
+                broadcast.SOLROTIAToolStripItemClicked += (s, e) => saved++;
+                using (Show(broadcast))
+                {
+                    Find<NumericUpDown>(broadcast, "textBoxPort").Text = "";
+                    Click(broadcast, "cmdSaveServer");
+                }
+                Assert.Equal(0, saved);
             }
         }
 
