@@ -39,9 +39,9 @@ namespace TalveNix
         /// The constructor creates the folders on disk, so it can throw on an invalid name or a
         /// denied path; a null name makes Path.Combine throw.
         /// </summary>
-        public Utils(string branNameParam, string serviceNameShortParam, string suiteNameParam)
+        public Utils(string brandNameParam, string serviceNameShortParam, string suiteNameParam)
         {
-            brandName = branNameParam;
+            brandName = brandNameParam;
             serviceNameShort = serviceNameShortParam;
             suiteName = suiteNameParam;
 

@@ -530,15 +530,15 @@ namespace DPService
             lock (thisLock)
             {
                 //Segnala che e' stata ricevuta una richiesta di operazione
-                SocketPacketUP theSockId = (SocketPacketUP)asyn.AsyncState;
+                SocketPacketUP socketData = (SocketPacketUP)asyn.AsyncState;
                 try
                 {
                     //Fine la ricezione della richista dal Client
-                    int iEnd = theSockId.CurrentSocket.EndReceive(asyn);
+                    int iEnd = socketData.CurrentSocket.EndReceive(asyn);
                     if (iEnd == 0)
                     {
                         //Chiude il socket di questo client
-                        CloseSocket(theSockId.ClientNumber - 1);
+                        CloseSocket(socketData.ClientNumber - 1);
                     }
                     else
                     { 
@@ -547,51 +547,51 @@ namespace DPService
                         if (iEnd < 2)
                         {
                             WriteDebug("OnDataReceived : Ricevuti meno di 2 bytes");
-                            theSockId.DataBufferTotal = new byte[0];
-                            theSockId.IsReceptionStarted = false;
+                            socketData.DataBufferTotal = new byte[0];
+                            socketData.IsReceptionStarted = false;
                             isEOT = false;
                         }
 
-                        if(theSockId.DataBuffer[0] == 0xFF && theSockId.DataBuffer[1] == 0xFE)
+                        if(socketData.DataBuffer[0] == 0xFF && socketData.DataBuffer[1] == 0xFE)
                         {
-                            if (theSockId.IsReceptionStarted && iEnd > 2)
+                            if (socketData.IsReceptionStarted && iEnd > 2)
                             {
                                 WriteDebug("OnDataReceived : La precedente comunicazione non e' terminata correttamente.");
-                                theSockId.DataBufferTotal = new byte[0];
-                                theSockId.IsReceptionStarted = false;
+                                socketData.DataBufferTotal = new byte[0];
+                                socketData.IsReceptionStarted = false;
                                 isEOT = false;
                             }
                             else
                             {
-                                theSockId.IsReceptionStarted = true;
+                                socketData.IsReceptionStarted = true;
                             }
                         }
-                        if (theSockId.IsReceptionStarted)
+                        if (socketData.IsReceptionStarted)
                         {
                             //Aggiorna dataBufferTotal
-                            byte[] dataBufferTotalOld = new byte[theSockId.DataBufferTotal.Length];
-                            Array.Copy(theSockId.DataBufferTotal, 0, dataBufferTotalOld, 0, theSockId.DataBufferTotal.Length);
+                            byte[] dataBufferTotalOld = new byte[socketData.DataBufferTotal.Length];
+                            Array.Copy(socketData.DataBufferTotal, 0, dataBufferTotalOld, 0, socketData.DataBufferTotal.Length);
 
-                            theSockId.DataBufferTotal = new byte[theSockId.DataBufferTotal.Length + iEnd];
-                            Array.Copy(dataBufferTotalOld, 0, theSockId.DataBufferTotal, 0, dataBufferTotalOld.Length);
+                            socketData.DataBufferTotal = new byte[socketData.DataBufferTotal.Length + iEnd];
+                            Array.Copy(dataBufferTotalOld, 0, socketData.DataBufferTotal, 0, dataBufferTotalOld.Length);
                             dataBufferTotalOld = null;
 
-                            Array.Copy(theSockId.DataBuffer, 0, theSockId.DataBufferTotal, theSockId.DataBufferTotal.Length - iEnd, iEnd);
+                            Array.Copy(socketData.DataBuffer, 0, socketData.DataBufferTotal, socketData.DataBufferTotal.Length - iEnd, iEnd);
                         }
                         
 
-                        if(iEnd >= 2 && theSockId.DataBuffer[iEnd-2] == 0xFF && theSockId.DataBuffer[iEnd-1] == 0xFE)
+                        if(iEnd >= 2 && socketData.DataBuffer[iEnd-2] == 0xFF && socketData.DataBuffer[iEnd-1] == 0xFE)
                         {
-                            if (theSockId.IsReceptionStarted)
+                            if (socketData.IsReceptionStarted)
                             {
-                                theSockId.IsReceptionStarted = false;
+                                socketData.IsReceptionStarted = false;
                                 isEOT = true;
                             }
                             else
                             {
                                 WriteDebug("OnDataReceived : La comunicazione non e' iniziata correttamente.");
-                                theSockId.DataBufferTotal = new byte[0];
-                                theSockId.IsReceptionStarted = false;
+                                socketData.DataBufferTotal = new byte[0];
+                                socketData.IsReceptionStarted = false;
                                 isEOT = false;
                             }
                         }
@@ -626,22 +626,22 @@ namespace DPService
                                 WriteDebug("Servizio sospeso:" + isServiceStopped.ToString());
                             }
 
-                            if (solrotiaPresenter.PreExamineInput(theSockId))
+                            if (solrotiaPresenter.PreExamineInput(socketData))
                             {
-                                solrotiaPresenter.ExamineInput(theSockId, this.isServiceStopped, this.isServicePaused, true);
+                                solrotiaPresenter.ExamineInput(socketData, this.isServiceStopped, this.isServicePaused, true);
                             }
                             else
                             {
-                                solrotiaPresenter.ExamineInput(theSockId, this.isServiceStopped, this.isServicePaused, false);
+                                solrotiaPresenter.ExamineInput(socketData, this.isServiceStopped, this.isServicePaused, false);
                             }
                             isServiceStopped = isServiceStopped || solrotiaPresenter.IsServiceStopped;
-                            theSockId.DataBufferTotal = new byte[0];
-                            theSockId.IsReceptionStarted = false;
+                            socketData.DataBufferTotal = new byte[0];
+                            socketData.IsReceptionStarted = false;
                         }
 
                     }
                     //Rimette in attesa per ricevere altre richieste dal singolo client
-                    WaitForData(theSockId.CurrentSocket, theSockId.ClientNumber, theSockId.DataBufferTotal, theSockId.IsReceptionStarted);
+                    WaitForData(socketData.CurrentSocket, socketData.ClientNumber, socketData.DataBufferTotal, socketData.IsReceptionStarted);
                 }
                 catch (SocketException error)
                 {
@@ -649,9 +649,9 @@ namespace DPService
                     {
                         //Gestione dei client che si disconnettono
                         //Rimuove il client dalla lista
-                        if (theSockId != null)
+                        if (socketData != null)
                         {
-                            CloseSocket(theSockId.ClientNumber - 1);
+                            CloseSocket(socketData.ClientNumber - 1);
                         }
                     }
                     else

@@ -1911,13 +1911,13 @@ namespace TelnoTia.Model
         /// Only the Hours, Minutes and Seconds components are sent. For example, 1:30:05 is sent as
         /// "SOLROTIA_KA;1;30;5;", and the Days part is not part of the message.
         /// </summary>
-        public ResponseMessage SendKeepAlive(TimeSpan tsKeeAlive)
+        public ResponseMessage SendKeepAlive(TimeSpan tsKeepAlive)
         {
             ResponseMessage responseMessage = new ResponseMessage();
             byte[] bufferFromRemoteHost = null; // non usato
             
             StringBuilder dataString = new StringBuilder();
-            dataString.AppendFormat("SOLROTIA_KA" + ";{0};{1};{2};", tsKeeAlive.Hours, tsKeeAlive.Minutes, tsKeeAlive.Seconds);
+            dataString.AppendFormat("SOLROTIA_KA" + ";{0};{1};{2};", tsKeepAlive.Hours, tsKeepAlive.Minutes, tsKeepAlive.Seconds);
 
             ResponseMessage responseMessageSend = modelTCP.SendPlus(dataString.ToString(), new byte[] { });
             if (responseMessageSend.Status < 0)
@@ -2369,7 +2369,7 @@ namespace TelnoTia.Model
         /// licence matches. The S GUID and customer code are set only for level E with an S
         /// licence, taking the first S match.
         /// </summary>
-        public KeySendSL GeAnaSL(KeySearch keySearch)
+        public KeySendSL GetAnaSL(KeySearch keySearch)
         {
             KeySendSL keySendSL = new KeySendSL();
 

@@ -629,7 +629,7 @@ namespace TelnoTia.Presenter
                         List<CountersInfoGrid> listCountersInfo = this.modelConsoleMethods.GetCountersSLB(keySearch);
                         viewSLB.CountersSLB = listCountersInfo;
 
-                        KeySendSL keyAnaSL = this.modelConsoleMethods.GeAnaSL(keySearch);
+                        KeySendSL keyAnaSL = this.modelConsoleMethods.GetAnaSL(keySearch);
                         viewSLB.KeyAnaSL = keyAnaSL;
 
                         viewSLB.Changed = false;
@@ -1599,14 +1599,14 @@ namespace TelnoTia.Presenter
         /// <summary>
         /// Imposta la durata del timeout in invio comandi
         /// </summary>
-        /// <param name="tsKeeAlive">Durata</param>        
-        public ResponseMessage SetKeepAlive(TimeSpan tsKeeAlive)
+        /// <param name="tsKeepAlive">Durata</param>        
+        public ResponseMessage SetKeepAlive(TimeSpan tsKeepAlive)
         {
             // The local MaxTime is updated only after the service accepted the value, so the two
             // stay in step.
-            ResponseMessage result = this.modelConsoleMethods.SendKeepAlive(tsKeeAlive);
+            ResponseMessage result = this.modelConsoleMethods.SendKeepAlive(tsKeepAlive);
             if (result.Status >= 0)
-                this.modelConsole.MaxTime = tsKeeAlive;
+                this.modelConsole.MaxTime = tsKeepAlive;
 
             return result;
         }
@@ -1705,11 +1705,11 @@ namespace TelnoTia.Presenter
         }
         public void LoadFormLogs(bool isConsole)
         {
-            using (FormLogs testForm = new FormLogs(isConsole))
+            using (FormLogs formLogs = new FormLogs(isConsole))
             {
-                testForm.SOLROTIA_MethodExecute += new SOLROTIA_MethodExecute_Handler(formLogs_SOLROTIA_MethodExecute);
-                testForm.ShowDialog();
-                testForm.SOLROTIA_MethodExecute -= new SOLROTIA_MethodExecute_Handler(formLogs_SOLROTIA_MethodExecute);
+                formLogs.SOLROTIA_MethodExecute += new SOLROTIA_MethodExecute_Handler(formLogs_SOLROTIA_MethodExecute);
+                formLogs.ShowDialog();
+                formLogs.SOLROTIA_MethodExecute -= new SOLROTIA_MethodExecute_Handler(formLogs_SOLROTIA_MethodExecute);
             }
         }
         void formLogs_SOLROTIA_MethodExecute(object sender, SOLROTIA_MethodExecute_EventArgs e)
@@ -1748,11 +1748,11 @@ namespace TelnoTia.Presenter
         {
             // The form is told whether connections are open. After it closes, the model and the
             // customer view are reloaded so that the deleted cache shows up.
-            using (FormCache testForm = new FormCache(ExistOpenConnection()))
+            using (FormCache formCache = new FormCache(ExistOpenConnection()))
             {
-                testForm.SOLROTIA_MethodExecute += new SOLROTIA_MethodExecute_Handler(formCache_SOLROTIA_MethodExecute);
-                testForm.ShowDialog();
-                testForm.SOLROTIA_MethodExecute -= new SOLROTIA_MethodExecute_Handler(formCache_SOLROTIA_MethodExecute);
+                formCache.SOLROTIA_MethodExecute += new SOLROTIA_MethodExecute_Handler(formCache_SOLROTIA_MethodExecute);
+                formCache.ShowDialog();
+                formCache.SOLROTIA_MethodExecute -= new SOLROTIA_MethodExecute_Handler(formCache_SOLROTIA_MethodExecute);
                 GetModelConsole();
                 RefreshCustomerPrimary();
             }

@@ -341,9 +341,9 @@ namespace DPService.Presenter
 				case RequestTypePlus.OpenConnInfoRequest:
 					{
 						Guid CustomerProductLicenseGUID = new Guid(customerRCA.ToString());
-						string InfoInfo = this.modelServiceMethods.FindInfo(CustomerProductLicenseGUID);
+						string info = this.modelServiceMethods.FindInfo(CustomerProductLicenseGUID);
 						howResponse = ResponseTypePlus.Information;
-						serverIDSended = this.SendDataPlus(socketData.CurrentSocket, commandByte, howResponse, socketInfo, InfoInfo);
+						serverIDSended = this.SendDataPlus(socketData.CurrentSocket, commandByte, howResponse, socketInfo, info);
 						break;
 					}
 				case RequestTypePlus.RequestModuleOpen:

@@ -530,8 +530,8 @@ namespace DPService.Presenter
                     this.socketDataRAC = socketData;
                     isAllOk = true;
                     requestCodeC = this.getRequestCode(extraData, false, ref isAllOk);
-                    string megaSeIlTuoTelefonoETopContaChissenESegnaloUn = this.getRequestCodeConAss(extraData);
-                    this.CallWS(operationTypePlus, requestCodeC, null, -1, -1, megaSeIlTuoTelefonoETopContaChissenESegnaloUn, isAllOk, true);
+                    string contrassegno = this.getRequestCodeConAss(extraData);
+                    this.CallWS(operationTypePlus, requestCodeC, null, -1, -1, contrassegno, isAllOk, true);
                     break;
 				case RequestTypePlus.Put_Sync:
                     this.utility.DebugWrite(RequestTypePlus.Put_Sync.ToString(), true);
@@ -1796,17 +1796,17 @@ namespace DPService.Presenter
 
         public string getRequestCodeConAss(StringBuilder extraData)
         {
-            string megaSeIlTuoTelefonoETopContaChissenESegnaloUnContrassegno = null;
-            string[] devolveAveCEsserFortunati = null;
-            devolveAveCEsserFortunati = extraData.ToString().Split(new char[] { ';' });
-            if (devolveAveCEsserFortunati.Length > 19)
+            string contrassegno = null;
+            string[] campi = null;
+            campi = extraData.ToString().Split(new char[] { ';' });
+            if (campi.Length > 19)
             {
-                string idRichiesta = devolveAveCEsserFortunati[18].Trim();
-                string confermaRichiesta = devolveAveCEsserFortunati[19].Trim();
-                megaSeIlTuoTelefonoETopContaChissenESegnaloUnContrassegno = idRichiesta.Trim() + confermaRichiesta.Trim();
+                string idRichiesta = campi[18].Trim();
+                string confermaRichiesta = campi[19].Trim();
+                contrassegno = idRichiesta.Trim() + confermaRichiesta.Trim();
             }
 
-            return megaSeIlTuoTelefonoETopContaChissenESegnaloUnContrassegno;
+            return contrassegno;
         }
 
         #region CONVERSIONE VECCHIE VERSIONI  ----------------------------------------------------------------------------
