@@ -130,34 +130,29 @@ namespace TalveNix
 
         private StringBuilder initializeCustomerFullName()
         {
-            StringBuilder bf2 = new StringBuilder(customerName.ToString());
-            return new StringBuilder(Path.Combine(dirCacheFullName.ToString(), bf2.ToString()));
+            return new StringBuilder(Path.Combine(dirCacheFullName.ToString(), customerName.ToString()));
         }
 
         private StringBuilder initializeConfigFullName()
         {
-            StringBuilder bf2 = new StringBuilder(configName.ToString());
-            return new StringBuilder(Path.Combine(dirConfigFullName.ToString(), bf2.ToString()));
+            return new StringBuilder(Path.Combine(dirConfigFullName.ToString(), configName.ToString()));
         }
 
         private StringBuilder initializeProxyFullName()
         {
             // The proxy settings sit in the Config folder next to the main settings file.
-            StringBuilder bf2 = new StringBuilder(proxyName.ToString());
-            return new StringBuilder(Path.Combine(dirConfigFullName.ToString(), bf2.ToString()));
+            return new StringBuilder(Path.Combine(dirConfigFullName.ToString(), proxyName.ToString()));
         }
 
         private StringBuilder initializeCertRequestFullName()
         {
-            StringBuilder bf2 = new StringBuilder(certRequestName.ToString());
             // The certificate request and reply both live in the Work folder.
-            return new StringBuilder(Path.Combine(dirWorkFullName.ToString(), bf2.ToString()));
+            return new StringBuilder(Path.Combine(dirWorkFullName.ToString(), certRequestName.ToString()));
         }
 
         private StringBuilder initializeCertResponseFullName()
         {
-            StringBuilder bf2 = new StringBuilder(certResponseName.ToString());
-            return new StringBuilder(Path.Combine(dirWorkFullName.ToString(), bf2.ToString()));
+            return new StringBuilder(Path.Combine(dirWorkFullName.ToString(), certResponseName.ToString()));
         }
         
         /// <summary>

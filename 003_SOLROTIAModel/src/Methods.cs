@@ -293,13 +293,13 @@ namespace SOLROTIA.Model
 
         public object DeserializeObject(StringBuilder fullName, Type typeObject)
         {
-            object objectReturn = (object)null;
+            object objectReturn = null;
             try
             {
                 XmlSerializer xmlSerializer = new XmlSerializer(typeObject);
                 StreamReader streamReader = new StreamReader(fullName.ToString(), Encoding.UTF8);
 
-                objectReturn = (object)xmlSerializer.Deserialize((TextReader)streamReader);
+                objectReturn = xmlSerializer.Deserialize(streamReader);
 
                 streamReader.Close();
             }

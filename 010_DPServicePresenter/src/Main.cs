@@ -826,7 +826,7 @@ namespace DPService.Presenter
 
 		public int SoftwareUpdate(System.Text.StringBuilder dirJaldavanUncompFullName)
 		{
-			return this.modelServiceMethods.SoftwareUpdate(dirJaldavanUncompFullName, (string)null);
+			return this.modelServiceMethods.SoftwareUpdate(dirJaldavanUncompFullName, null);
 		}
 
 		/// <summary>
