@@ -18,7 +18,7 @@ namespace Suite.Tests
     [Collection("Attiva process")]
     public class AttivaTests : IDisposable
     {
-        private static readonly string AttivaDir = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../001_TalveNix/bin/Debug"));
+        private static readonly string AttivaDir = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../TalveNix/bin/Debug"));
         private readonly string root = Path.Combine(Path.GetTempPath(), "attiva-" + Guid.NewGuid().ToString("N"));
 
         private string WorkDir { get { return Path.Combine(root, "home/MELRENO/CommunicationServices/SOLROTIA/Console"); } }
@@ -120,7 +120,7 @@ namespace Suite.Tests
             Directory.CreateDirectory(folder);
             // The presenter copies from Application.StartupPath, the folder of args[0]: the console's, as TelnoTia.exe runs it.
             string[] args = Environment.GetCommandLineArgs();
-            mono_runtime_set_main_args(1, new[] { Path.Combine(AttivaDir, "../../../004_TelnoTia/bin/Debug/TelnoTia.exe") });
+            mono_runtime_set_main_args(1, new[] { Path.Combine(AttivaDir, "../../../TelnoTia/bin/Debug/TelnoTia.exe") });
             try
             {
                 using (TelnoTia.Presenter.Console console = new TelnoTia.Presenter.Console())

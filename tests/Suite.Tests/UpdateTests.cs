@@ -86,7 +86,7 @@ namespace Suite.Tests
         public void SoftwareUpdate_IsRefusedWhileAttivaRuns()
         {
             string dir = SetupFolder("9999.0");
-            string attiva = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../001_TalveNix/bin/Debug/Attiva.exe"));
+            string attiva = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../TalveNix/bin/Debug/Attiva.exe"));
             ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + attiva + "\" \"/INPUTFILE:" + Path.Combine(dir, "missing.PSCert") + "\"") { UseShellExecute = false };
             info.EnvironmentVariables["HOME"] = dir;
             using (Process process = Process.Start(info))
