@@ -1,9 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Reflection;
 using System.Runtime.InteropServices;
-using System.Windows.Forms;
 using SOLROTIA.Common;
 using TelnoTia.Model;
 using TelnoTia.View;
@@ -130,8 +128,7 @@ namespace Suite.Tests
                     // The view raises the command with the folder the user chose; the boxes are answered Yes.
                     using (ViewsTests.Show(customer))
                     using (ViewsTests.AnswerYes())
-                        typeof(ucCustomerPrimary).GetMethod("OnSOLROTIA_ToolStripItemClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(customer,
-                            new object[] { new SOLROTIA_ToolStripItemClicked_EventArgs(new ToolStripItemClickedEventArgs(ViewsTests.Item(customer, "cmdCertManualExport")), customer, folder) });
+                        ViewsTests.Raise(customer, "cmdCertManualExport", folder);
                 }
             }
             finally

@@ -66,6 +66,15 @@ namespace Suite.Tests
         }
 
         /// <summary>
+        /// The customer view's command as the view raises it once the user has chosen (its dialogs are not driven here).
+        /// </summary>
+        internal static void Raise(ucCustomerPrimary customer, string name, object value)
+        {
+            typeof(ucCustomerPrimary).GetMethod("OnSOLROTIA_ToolStripItemClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(customer,
+                new object[] { new SOLROTIA_ToolStripItemClicked_EventArgs(new ToolStripItemClickedEventArgs(Item(customer, name)), customer, value) });
+        }
+
+        /// <summary>
         /// Answers Yes to every message box shown while the returned timer runs (and adds its caption to captions).
         /// </summary>
         internal static Timer AnswerYes(List<string> captions = null)
@@ -341,8 +350,7 @@ namespace Suite.Tests
                 // As the view raises the import once the file is chosen (its dialog is not driven here).
                 using (Show(customer))
                 using (AnswerYes(captions))
-                    typeof(ucCustomerPrimary).GetMethod("OnSOLROTIA_ToolStripItemClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(customer, new object[] {
-                        new SOLROTIA_ToolStripItemClicked_EventArgs(new ToolStripItemClickedEventArgs(Item(customer, "cmdCertManualImport")), customer, Encoding.ASCII.GetBytes("no certificate")) });
+                    Raise(customer, "cmdCertManualImport", Encoding.ASCII.GetBytes("no certificate"));
                 Assert.Contains("Importazione Certificato", captions);
                 Assert.Equal(0, console.GetModelConsole().Status);
             }
