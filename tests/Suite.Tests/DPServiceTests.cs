@@ -354,7 +354,9 @@ namespace Suite.Tests
         private static string ServiceLog()
         {
             string log = Path.Combine(new Utils("Service").DirLogFullName.ToString(), "PService_" + DateTime.Now.ToString("yyyy-MM-dd") + ".LOG");
-            return File.Exists(log) ? File.ReadAllText(log) : string.Empty;
+            // Shared for writing: under Mono a plain read makes the service's append fail, and its line is lost.
+            if (!File.Exists(log)) { return string.Empty; }
+            using (StreamReader reader = new StreamReader(new FileStream(log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))) { return reader.ReadToEnd(); }
         }
 
         [Fact]
