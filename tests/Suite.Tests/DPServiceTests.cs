@@ -308,8 +308,7 @@ namespace Suite.Tests
                 int busyPort = ((System.Net.IPEndPoint)busy.LocalEndPoint).Port;
                 using (DPServiceHost second = new DPServiceHost(busyPort))
                 {
-                    Utils utils = new Utils("Service");
-                    string log = File.ReadAllText(Path.Combine(utils.DirLogFullName.ToString(), "PService_" + DateTime.Now.ToString("yyyy-MM-dd") + ".LOG"));
+                    string log = ServiceLog();
                     int port = Convert.ToInt32(System.Text.RegularExpressions.Regex.Matches(log, @"Inizializzazione della porta UDP : (\d+) riuscita").Cast<System.Text.RegularExpressions.Match>().Last().Groups[1].Value);
                     Assert.NotEqual(busyPort, port);
                     Assert.Contains("127.0.0.1:" + second.TcpPort + "|", second.Probe("SOLROTIA|CLIENT|EXTFIND", port));
