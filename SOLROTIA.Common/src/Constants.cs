@@ -29,6 +29,9 @@ namespace SOLROTIA.Plugin
         public string NameDBCustomer { get { return Get("NameDBCustomer", "Customer.cache"); } }
         public string EMailAddressCustomerClient { get { return Get("EMailAddressCustomerClient", "activation@activation.example"); } }
         public string[] DPSnames { get { return GetList("DPSnames", ServiceNameShort + "Console;Attiva"); } }
+        /// <summary>Codes that log the console in to a remote service with no customer record (ucLogin).</summary>
+        public string LoginCustomerCode { get { return Get("LoginCustomerCode", "admin"); } }
+        public string LoginSecretCode { get { return Get("LoginSecretCode", "admin"); } }
 
         /// <summary>Activation web service addresses, tried in this order.</summary>
         public string[] UrlWS { get { return GetList("UrlWS", "https://ws1.activation.example/2.3/RequestCode.asmx;https://ws2.activation.example/2.3/RequestCode.asmx;https://ws3.activation.example/2.3/RequestCode.asmx;https://ws4.activation.example/2.3/RequestCode.asmx;https://ws5.activation.example/2.3/RequestCode.asmx;https://ws6.activation.example/2.3/RequestCode.asmx"); } }

@@ -75,9 +75,10 @@ namespace TelnoTia.View
 				}
 				else
 				{
-					// Without a usable record, both fields must equal "admin", ignoring case.
-					int xV = string.Compare(textBoxCustomerCode.Text,"admin",true);
-					int xP = string.Compare(textSecretCode.Text,"admin",true);
+					// Without a usable record, both fields must equal the login settings of SOLROTIA.Plugin.Constants
+					// (LoginCustomerCode, LoginSecretCode: "admin" unless the console's config sets them), ignoring case.
+					int xV = string.Compare(textBoxCustomerCode.Text,new SOLROTIA.Plugin.Constants().LoginCustomerCode,true);
+					int xP = string.Compare(textSecretCode.Text,new SOLROTIA.Plugin.Constants().LoginSecretCode,true);
 
 					if(xV==0 && xP==0)
 					{

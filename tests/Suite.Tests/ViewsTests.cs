@@ -238,6 +238,25 @@ namespace Suite.Tests
         }
 
         [Fact]
+        public void LoginWithNoCustomerRecordTakesTheCodesOfTheConsoleSettings()
+        {
+            foreach (string secretCode in new[] { null, "Segreto" })
+            {
+                Constants.Settings["LoginSecretCode"] = secretCode;
+                FormLogin login = new FormLogin(new TelnoTia.Model.CustomerPrimary());
+                using (Show(login))
+                using (AnswerYes())
+                {
+                    Find<TextBox>(login, "textBoxCustomerCode").Text = "Admin";
+                    Find<TextBox>(login, "textSecretCode").Text = "admin";
+                    Click(login, "cmdConfirm");
+                    Assert.Equal(secretCode == null ? DialogResult.OK : DialogResult.None, login.DialogResult);
+                }
+            }
+            Constants.Settings.Remove("LoginSecretCode");
+        }
+
+        [Fact]
         public void BroadcastCollectsTheServerThatAnswersOnLoopback()
         {
             using (UdpClient server = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
