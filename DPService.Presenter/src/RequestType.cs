@@ -336,9 +336,9 @@ namespace DPService.Presenter
 			if (stringCommandproperties[0].StartsWith("GETIDS_NOD") && rp.Equals(RequestTypePlus.Sconosciuto))
 			{
 				rp = RequestTypePlus.GetIdsModelSyncData_NOD;
-				if (stringCommandproperties[0].Length > 4)
+				if (stringCommandproperties[0].Length > 10)
 				{
-					extraData = new StringBuilder(stringCommandproperties[0].Substring(4));
+					extraData = new StringBuilder(stringCommandproperties[0].Substring(10));
 				}
 			}
 			if (stringCommandproperties[0].StartsWith("OPENCONN_VERSION") && rp.Equals(RequestTypePlus.Sconosciuto))

@@ -267,7 +267,7 @@ namespace Suite.Tests
         }
     
         [Fact]
-        public void Parser_TellsAutoUpdateNodFromAutoUpdate()
+        public void Parser_TellsTheNodVariantsApart_AndTakesTheirArgument()
         {
             DPService.Model.SocketRequest info = new DPService.Model.SocketRequest();
             StringBuilder extraData = new StringBuilder(), pinCode = new StringBuilder();
@@ -275,6 +275,8 @@ namespace Suite.Tests
             {
                 Assert.Equal(RequestTypePlus.GetAutoUpdate_NOD, parser.How(Encoding.UTF8.GetBytes("AUTOUPDATE_NOD;1"), info, ref extraData, ref pinCode));
                 Assert.Equal(RequestTypePlus.GetAutoUpdate, parser.How(Encoding.UTF8.GetBytes("AUTOUPDATE;1"), info, ref extraData, ref pinCode));
+                Assert.Equal(RequestTypePlus.GetIdsModelSyncData_NOD, parser.How(Encoding.UTF8.GetBytes("GETIDS_NOD616"), info, ref extraData, ref pinCode));
+                Assert.Equal("616", extraData.ToString());
             }
         }
 
