@@ -371,6 +371,7 @@ namespace DPService
                     if (_SyncDati.NrSetC > _SyncDati.NrMax)
                     {
                         WriteDebug("AsyncWorker - Numero di aggiornamenti SETC dati non eseguito: superato il limite giornaliero.");
+                        this.MD5_SetC = null;
                     }
                     else
                     {
@@ -382,6 +383,7 @@ namespace DPService
                 catch(Exception exc)
                 {
                     WriteDebug("AsyncWorker - SetC Exception: " + exc.Message);
+                    this.MD5_SetC = null;
                 }
                 finally
                 {
