@@ -18,7 +18,7 @@ internal class RegistryWOW64
         string subKey,
         int ulOptions,
         int samDesired,
-        out int phkResult);
+        out IntPtr phkResult);
 
     public enum RegWow64Options
     {
@@ -40,18 +40,18 @@ internal class RegistryWOW64
             return null;
 
         int readOrWrite = (int)RegistryRights.ReadKey;
-        if(writable) readOrWrite = (int)RegistryRights.WriteKey;
+        if(writable) readOrWrite |= (int)RegistryRights.WriteKey;
         
         var os = Environment.OSVersion;
-        // The WOW64 flag is dropped below major version 5 and at any minor version 0. For example,
-        // 6.0 opens without it and 6.1 keeps it. Non-NT platforms keep the requested options.
+        // The WOW64 flag is dropped below major version 5 and on 5.0 (Windows 2000); from XP on it is
+        // kept. Non-NT platforms keep the requested options.
         if (os.Platform == PlatformID.Win32NT)
         {
             if (os.Version.Major < 5) // Major 5 = XP OS
             {
                 options = RegWow64Options.None;
             }
-            else if (os.Version.Minor == 0) // Minor 0 = Vista.  WOW64-specific REG flags unavailable
+            else if (os.Version.Major == 5 && os.Version.Minor == 0) // 5.0 = Windows 2000.  WOW64-specific REG flags unavailable
             {
                 options = RegWow64Options.None;
             }
