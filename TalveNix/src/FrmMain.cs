@@ -449,6 +449,10 @@ namespace TalveNix
                                     //sovrascrittura del file
                                     CallWS(request, ref response, ref retValue, ref msgErr, myws, null, false);
                                 }
+                                else{
+                                    // the user declined: no other server is asked
+                                    return false;
+                                }
                             }
                         }
                     }
